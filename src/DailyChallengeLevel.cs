@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using UnityEngine;
+using static VisualEffectsGif;
+
+public partial class DailyChallengeLevel
+{
+    /// <summary>
+    /// Static, so shared program-wide; indexed by level, then file, then row and value.
+    /// </summary>
+    public static List<List<string[][]>> test1 = new List<List<string[][]>>();
+}
