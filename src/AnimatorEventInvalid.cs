@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Animator-event target attached to pipe, pump, effect and panel objects; its public methods are
@@ -327,4 +326,14 @@ public class AnimatorEventInvalid : MonoBehaviour {
 
 	public void ShowScoreCloseBtn() {
 	}
+}
+
+/// <summary>
+/// Which effect an effect object plays; None for objects that are no effect.
+/// </summary>
+public enum EffectType {
+	None,
+	Explode,
+	Electric,
+	Lightning
 }

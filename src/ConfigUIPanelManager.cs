@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -409,4 +408,19 @@ public class ConfigUIPanelManager : Singleton<ConfigUIPanelManager>, IManagerHan
         yield return new WaitForSeconds(1.5f);
         OncloseCallBack();
     }
+}
+
+/// <summary>
+/// Which sub-panel the config panel shows, and so where closing it returns.
+/// </summary>
+public enum ConfigType
+{
+    None,
+    SoundConfig,
+    RateConfig,
+    AdConfig,
+    CoinGainInGameConfig,
+    CoinGainInScore,
+    DailyPassConfig,
+    CoinGainConfig
 }

@@ -145,5 +145,15 @@ public enum AudioType{
 	PipeWaterCollision,
 	PipeCollision,
 	Anticipation,
-	PipeChange
+	PipeChange,
+	Chapters,
+	Coin,
+	Currency,
+	Explode,
+	Lightning,
+	Other,
+	Rate,
+	Robot,
+	Stars,
+	WaterFlow
 }

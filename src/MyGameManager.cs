@@ -480,3 +480,18 @@ public class MyGameManager : Singleton<MyGameManager>, IManagerHandler {
 	public void Dispose(){
 	}
 }
+
+/// <summary>
+/// How PushStackTrans and BacktoForward treat one panel: whether it goes on the stack, is shown on
+/// top or sent to the back, plays its panel animation and gets Init.
+/// </summary>
+public enum PushStackType
+{
+	ChangeStackChangeShow,
+	ChangeShowNoEffChangeStack,
+	OnlyChangeShow,
+	ChangeSSNoInit,
+	NeitherChange,
+	NeitherChangeAndNoEff,
+	ChangeStackHideShow
+}

@@ -19,7 +19,7 @@ public class StatisticManager
     /// </summary>
     /// <param name="pEventId"></param>
     /// <param name="pEventValue"></param>
-    public static  void SetClickStatistic(string pEventId, float pEventValue)
+    public static  void SetClickStatistic(string pEventId, float pEventValue = 1)
     {
         // The value is sent together with the id.
         GameAnalytics.NewDesignEvent(pEventId, pEventValue);

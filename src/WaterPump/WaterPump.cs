@@ -16,6 +16,25 @@ namespace WaterPump
         EndPump,
         None
     }
+
+    /// <summary>
+    /// Open sides of a pipe, one bit a side; a pair is the OR of its sides, so XOR with the side
+    /// water came in by leaves the side it goes out by.
+    /// </summary>
+    public enum PumpDirType
+    {
+        None = 0,
+        Top = 1,
+        Right = 2,
+        Bottom = 4,
+        Left = 8,
+        TopAndBottom = Top | Bottom,
+        LeftAndRight = Left | Right,
+        TopAndLeft = Top | Left,
+        TopAndRight = Top | Right,
+        BottomAndRight = Bottom | Right,
+        LeftAndBottom = Left | Bottom
+    }
     /// <summary>
     /// Base pipe tile: holds its rotation state and the open directions derived from it, and checks
     /// for a win after each rotation.
@@ -217,16 +236,16 @@ namespace WaterPump
                     switch (m_currRotateState)
                     {
                         case 0:
-                            m_dirType.Add(PumpDirType.BottomAndRight);
+                            m_dirType.Add(PumpDirType.TopAndRight);
                             break;
                         case 1:
-                            m_dirType.Add(PumpDirType.LeftAndBottom);
+                            m_dirType.Add(PumpDirType.BottomAndRight);
                             break;
                         case 2:
-                            m_dirType.Add(PumpDirType.TopAndLeft);
+                            m_dirType.Add(PumpDirType.LeftAndBottom);
                             break;
                         case 3:
-                            m_dirType.Add(PumpDirType.TopAndRight);
+                            m_dirType.Add(PumpDirType.TopAndLeft);
                             break;
                         default:
                             break;
@@ -237,13 +256,13 @@ namespace WaterPump
                     // directions.
                     if (m_currRotateState == 0)
                     {
-                        m_dirType.Add(PumpDirType.TopAndLeft);
-                        m_dirType.Add(PumpDirType.BottomAndRight);
+                        m_dirType.Add(PumpDirType.LeftAndBottom);
+                        m_dirType.Add(PumpDirType.TopAndRight);
                     }
                     else if (m_currRotateState == 1)
                     {
-                        m_dirType.Add(PumpDirType.LeftAndBottom);
-                        m_dirType.Add(PumpDirType.TopAndRight);
+                        m_dirType.Add(PumpDirType.TopAndLeft);
+                        m_dirType.Add(PumpDirType.BottomAndRight);
                     }
                     break;
                 case PumpType.StartPump:
