@@ -15,6 +15,9 @@ public static class Player
 {
     public static Transform Canvas;
 
+    // Panels whose background fills the screen: what lies below them is not seen.
+    private static readonly string[] FullScreen = { "MainUIPanel", "FixedLevelPanel", "DailyChallengePanel", "BattleUIPanel" };
+
     /// <summary>Runs one typed command and returns what it prints.</summary>
     public static string Execute(string line)
     {
@@ -94,7 +97,10 @@ public static class Player
         return false;
     }
 
-    /// <summary>The panels on the screen, top first, with their texts, buttons and images.</summary>
+    /// <summary>
+    /// The panels on the screen, top first down to the first that fills it, with their texts,
+    /// buttons and images.
+    /// </summary>
     public static string Show()
     {
         StringBuilder screen = new StringBuilder();
@@ -115,6 +121,10 @@ public static class Player
                 if (panel.name == "WaterPumpGamePanel")
                 {
                     screen.Append(Board());
+                }
+                if (Array.IndexOf(FullScreen, panel.name) >= 0)
+                {
+                    break;
                 }
             }
         }
@@ -198,7 +208,7 @@ public static class Player
             }
             board.AppendLine();
         }
-        board.AppendLine("  F faucet and O outlet with the way they face, X crossing, / and \\ double curves");
+        board.AppendLine("  F faucet and O outlet with the way they face, X crossing, / and \\ double curves, * blown up");
         return board.ToString();
     }
 
@@ -207,6 +217,10 @@ public static class Player
         if (pump == null)
         {
             return ".";
+        }
+        if (!pump.transform.GetChild(0).GetComponent<Image>().enabled)
+        {
+            return "*";
         }
         string faces = "↑←↓→";
         switch (pump.m_type)

@@ -318,7 +318,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
                                 PushStackType.NeitherChangeAndNoEff,
                                 PushStackType.NeitherChangeAndNoEff
                             });
-                        }, "30");
+                        }, "30", true);
 
                     Singleton<MyGameManager>.Instance.BacktoForward(new System.Collections.Generic.List<PushStackType>
                         {
@@ -453,7 +453,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
                             PushStackType.NeitherChangeAndNoEff,
                             PushStackType.NeitherChangeAndNoEff
                         });
-                    }, "30");
+                    }, "30", true);
 
                     Singleton<MyGameManager>.Instance.BacktoForward(new System.Collections.Generic.List<PushStackType>
                     {
