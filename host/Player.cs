@@ -15,7 +15,8 @@ public static class Player
 {
     public static Transform Canvas;
 
-    // Panels whose background fills the screen: what lies below them is not seen.
+    // Panels whose background fills the screen below the top bar (SecondPagePanel): what lies
+    // below them is not seen, but for the top bar.
     private static readonly string[] FullScreen = { "MainUIPanel", "FixedLevelPanel", "DailyChallengePanel", "BattleUIPanel" };
 
     /// <summary>Runs one typed command and returns what it prints.</summary>
@@ -98,7 +99,7 @@ public static class Player
     }
 
     /// <summary>
-    /// The panels on the screen, top first down to the first that fills it, with their texts,
+    /// The panels on the screen, top first, down to the first that fills it, with their texts,
     /// buttons and images.
     /// </summary>
     public static string Show()
@@ -106,10 +107,11 @@ public static class Player
         StringBuilder screen = new StringBuilder();
         MyGameManager game = Singleton<MyGameManager>.Instance;
         screen.AppendLine("coins " + game.PlayerCoins + ", max level " + game.m_currMaxFixedLevel + ", login day " + game._loginDays);
+        bool covered = false;
         for (int i = Canvas.childCount - 1; i >= 0; i--)
         {
             Transform panel = Canvas.GetChild(i);
-            if (panel.gameObject.activeSelf && panel.GetComponent<AudioSource>() == null)
+            if (panel.gameObject.activeSelf && panel.GetComponent<AudioSource>() == null && (!covered || panel.name == "SecondPagePanel"))
             {
                 screen.AppendLine("== " + panel.name + " ==");
                 Dictionary<string, List<string>> groups = new Dictionary<string, List<string>>();
@@ -122,10 +124,7 @@ public static class Player
                 {
                     screen.Append(Board());
                 }
-                if (Array.IndexOf(FullScreen, panel.name) >= 0)
-                {
-                    break;
-                }
+                covered |= Array.IndexOf(FullScreen, panel.name) >= 0;
             }
         }
         AudioSource music = Singleton<MyAudioManager>.Instance.GetComponent<AudioSource>();

@@ -110,9 +110,11 @@ namespace UnityEngine
             set
             {
                 filePath = value;
-                values = File.Exists(value)
-                    ? File.ReadAllLines(value).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1])
-                    : new Dictionary<string, string>();
+                values = new Dictionary<string, string>();
+                foreach (string[] entry in File.Exists(value) ? File.ReadAllLines(value).Select(l => l.Split('\t')) : new string[0][])
+                {
+                    values[entry[0]] = entry[1];
+                }
             }
         }
 
