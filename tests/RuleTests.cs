@@ -1,0 +1,205 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using WaterPump;
+using Xunit;
+
+/// <summary>The rules the jobs rest on: solver, poses, score, panel stack, counters and timers.</summary>
+public class RuleTests : GameTest
+{
+    private static string Cells(IEnumerable<Pump> pumps)
+    {
+        return string.Join(" ", pumps.Select(p => p.row + "," + p.column));
+    }
+
+    [Fact]
+    public void SolverPicksTheShortestRouteInStepOrderAndMarksTheSparePipes()
+    {
+        Start("HowManyFixedLevel=3", "ReadyLevel3=0");
+        Play(1);
+        Assert.Equal("1,1 2,1 3,1 3,2 3,3 4,3 5,3", Cells(Route));
+
+        Run("click SecondPagePanel/back_Button", "click " + Levels + "3/bg_Image", "wait 1.5");
+        Pump[] pumps = Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null).ToArray();
+        Assert.Equal(PumpType.StartPump, Route[0].m_type);
+        Assert.Equal(PumpType.EndPump, Route.Last().m_type);
+        Assert.Equal(pumps.Where(p => p.m_isChose).OrderBy(p => p.row * 6 + p.column), Route.OrderBy(p => p.row * 6 + p.column));
+        Assert.Equal(2, pumps.Count(p => !p.m_isChose));
+        for (int i = 1; i < Route.Count; i++)
+        {
+            Assert.Equal(1, System.Math.Abs(Route[i].row - Route[i - 1].row) + System.Math.Abs(Route[i].column - Route[i - 1].column));
+        }
+    }
+
+    [Fact]
+    public void WinningPosesFollowTheRouteAndComparePipeTellsWhenItTurnedOne()
+    {
+        Start("HowManyFixedLevel=3");
+        Play(1);
+        Assert.Equal(new[] { 1, 0, 0, 2, 1 }, Route.Skip(1).Take(5).Select(p => p.m_winRotateState));
+        Assert.True(Board.ComparePipe(Route[1], Route[2], Route[3]));
+        Assert.Equal(0, Route[2].m_currRotateState);
+        Assert.False(Board.ComparePipe(Route[1], Route[2], Route[3]));
+        Assert.True(Board.ComparePipe(Route[3], Route[4], Route[5]));
+        Assert.Equal(2, Route[4].m_currRotateState);
+        Assert.False(Board.ComparePipe(Route[5], Route[4], Route[3]));
+    }
+
+    [Fact]
+    public void ScoreFallsWithTapsBeyondTheStandardAndSetsTheStars()
+    {
+        Start("HowManyFixedLevel=3");
+        Play(1);
+        BattleUIPanelManager battle = Singleton<BattleUIPanelManager>.Instance;
+        Pump pipe = Route[1];
+        int[] stars = new int[31];
+        float[] fill = new float[31];
+        for (int taps = 1; taps <= 30; taps++)
+        {
+            Run("pump " + pipe.row + " " + pipe.column);
+            stars[taps] = battle.GetCurrGetStar;
+            fill[taps] = Find<UnityEngine.UI.Image>("BattleUIPanel/topPanel/score_liquid").fillAmount;
+        }
+        // Seven taps turn level 1 into its route, so 7 + 15 - taps out of 15 is the score.
+        Assert.Equal(1f, fill[7]);
+        Assert.Equal(11f / 15f, fill[11], 4);
+        Assert.Equal(3, stars[11]);
+        Assert.Equal(2, stars[12]);
+        Assert.Equal(2, stars[16]);
+        Assert.Equal(1, stars[17]);
+        Assert.Equal(1f / 15f, fill[30], 4);
+        Assert.False(Player.Canvas.Find("BattleUIPanel/topPanel/image_2/star2").gameObject.activeSelf);
+        Assert.True(Player.Canvas.Find("BattleUIPanel/topPanel/image_1/star1").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EveryLevelConnectsInItsWinningPosesAndNotAtTheStart()
+    {
+        Start("HowManyFixedLevel=30");
+        Play(1);
+        for (int level = 1; level <= DataFromExcelReal.test1.Count; level++)
+        {
+            Board.LoadLevel(level);
+            Run("wait 1.5");
+            Assert.False(Board.CheckIfPlayerWin(false), "level " + level);
+            foreach (Pump pump in Route.Where(p => p.m_type != PumpType.StartPump))
+            {
+                pump.m_currRotateState = pump.m_winRotateState;
+                pump.CheckPumpDirType();
+            }
+            Assert.True(Board.CheckIfPlayerWin(false), "level " + level);
+        }
+        Assert.Equal(25, DataFromExcelReal.test1.Count);
+        Assert.Equal(DataFromExcel.test1[0], DataFromExcelReal.test1[0]);
+    }
+
+    [Fact]
+    public void PanelStackPushesOnlyStackTypesAndNeverPopsTheMainMenu()
+    {
+        Transform main = Singleton<MainUIPanelManager>.Instance.transform;
+        Transform config = Singleton<ConfigUIPanelManager>.Instance.transform;
+        Game.BacktoForward();
+        Assert.Single(Game.m_currManagerTrans);
+        Assert.True(main.gameObject.activeSelf);
+
+        Game.PushStackTrans(new List<Transform> { main, config }, new List<PushStackType> { PushStackType.OnlyChangeShow, PushStackType.ChangeShowNoEffChangeStack });
+        Assert.Equal(new[] { config }, Game.m_currManagerTrans.Peek());
+        Assert.True(main.gameObject.activeSelf && config.gameObject.activeSelf);
+        Game.BacktoForward(new List<PushStackType> { PushStackType.ChangeShowNoEffChangeStack });
+        Assert.False(config.gameObject.activeSelf);
+        Assert.Single(Game.m_currManagerTrans);
+
+        Transform levels = Singleton<FixedLevelPanelManager>.Instance.transform;
+        Game.PushStackTrans(new List<Transform> { levels });
+        Assert.False(main.gameObject.activeSelf);
+        Game.BacktoForward();
+        Assert.True(main.gameObject.activeSelf);
+        Assert.False(levels.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RatingCountsTenThreeStarWinsOnceADayAndCarriesOverToTheNextDay()
+    {
+        Assert.False(Game.UpdateMyJumpRateCount());
+        Start("HowManyFixedLevel=16");
+        for (int i = 1; i < 10; i++)
+        {
+            Assert.False(Game.UpdateMyJumpRateCount());
+        }
+        Assert.True(Game.UpdateMyJumpRateCount());
+        Assert.Equal(0, PlayerPrefs.GetInt("TodayJumpRateCount"));
+        for (int i = 1; i <= 10; i++)
+        {
+            Assert.False(Game.UpdateMyJumpRateCount());
+        }
+        Assert.Equal(1, PlayerPrefs.GetInt("IsYesterdayNeedJumpRate"));
+
+        System.DateTime yesterday = System.DateTime.Today.AddDays(-1);
+        Start("LocalTime=" + yesterday.Year + "," + yesterday.Month + "," + yesterday.Day);
+        Assert.True(Game.UpdateMyJumpRateCount());
+        Assert.False(Game.UpdateMyJumpRateCount());
+        Start("IsNeverJumpRate=0");
+        Assert.False(Game.UpdateMyJumpRateCount());
+    }
+
+    [Fact]
+    public void MaxLevelSetsTheGuidesAndTheRatingPrompt()
+    {
+        NewBieGuidePanelManager guide = Singleton<NewBieGuidePanelManager>.Instance;
+        Assert.Equal(new[] { false, false, true, true, true }, new[] { guide._hasGuidePump, guide._hasGuideWater, guide._hasGuide4TipsTrans, guide._hasGuideExplode, guide._hasGuideAdTrans });
+        Game.UpdateMyMaxLevel(2);
+        Assert.Equal(new[] { true, true, false, true }, new[] { guide._hasGuidePump, guide._hasGuideWater, guide._hasGuide4TipsTrans, guide._hasGuideExplode });
+        Game.UpdateMyMaxLevel(10);
+        Assert.Equal(new[] { true, false, false }, new[] { guide._hasGuide4TipsTrans, guide._hasGuideExplode, Game._isJumpRateOpen });
+        Game.UpdateMyMaxLevel(16);
+        Assert.Equal(new[] { true, true, true }, new[] { guide._hasGuide4TipsTrans, guide._hasGuideExplode, Game._isJumpRateOpen });
+        Assert.Equal(16, PlayerPrefs.GetInt("HowManyFixedLevel"));
+    }
+
+    [Fact]
+    public void ChallengeResultsKeepStarsCoinsAndTheNextOpenChallenge()
+    {
+        Start("HowManyFixedLevel=25");
+        DailyChallengePanelManager daily = Singleton<DailyChallengePanelManager>.Instance;
+        Run("click MainUIPanel/DailyChallengeButton");
+        Assert.Equal("1,0,0;2,0;3,0;4,0;5,0;", PlayerPrefs.GetString("MyChallengeResult"));
+        Assert.False(daily.CheckIfAlreadyGetCoins(1));
+        Assert.True(daily.CheckIfAlreadyGetCoins(0) && daily.CheckIfAlreadyGetCoins(6));
+
+        daily.m_currDailyChallengeLevel = 1;
+        daily.CheckIfUpgradeMaxLevel();
+        daily.UpdateMyChallengeResult(2);
+        Assert.Equal(1, daily.m_maxPassedLevel);
+        Assert.Equal("1,2,10;2,0,0;3,0;4,0;5,0;", PlayerPrefs.GetString("MyChallengeResult"));
+        Assert.True(daily.CheckIfAlreadyGetCoins(1));
+
+        daily.CheckIfUpgradeMaxLevel();
+        Assert.Equal(1, daily.m_maxPassedLevel);
+        daily.m_currDailyChallengeLevel = 3;
+        daily.UpdateMyChallengeResult(3);
+        Assert.Equal("1,2,10;2,0,0;3,3,30;4,0;5,0;", PlayerPrefs.GetString("MyChallengeResult"));
+
+        daily.m_ChallengeList.Clear();
+        daily.GetMyChallengeResult();
+        Assert.Equal(new[] { "1,2,10", "2,0,0", "3,3,30", "4,0", "5,0" }, daily.m_ChallengeList);
+        daily.m_currDailyChallengeLevel = 5;
+        daily.m_maxPassedLevel = 5;
+        daily.UpdateMyChallengeResult(1);
+        Assert.Equal("5,1,50", daily.m_ChallengeList[4]);
+    }
+
+    [Fact]
+    public void TimerCountsOnlyTheCurrentTimerUntilItIsStopped()
+    {
+        TimerManager timers = Singleton<TimerManager>.Instance;
+        timers.StartTimer("a");
+        Run("wait 1");
+        timers.StartTimer("b");
+        Run("wait 2");
+        Assert.Equal(2f, timers.StopTimer("a"), 1);
+        Assert.Equal(-1f, timers.StopTimer("b"));
+        timers.StartTimer("b");
+        Run("wait 0.5");
+        Assert.Equal(0.5f, timers.StopTimer("b"), 1);
+    }
+}
