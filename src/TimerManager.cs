@@ -2,12 +2,11 @@ using UnityEngine;
 
 using System.Collections.Generic;
 /// <summary>
-/// Only one timer runs at a time; starting another replaces the current one.
+/// Named timers: each runs from StartTimer until StopTimer with its name.
 /// </summary>
 public class TimerManager : Singleton<TimerManager>
 {
     private Dictionary<string, Timer>.Enumerator apar;
-    Timer _currTimer;
     float _rtTime;
     Dictionary<string, Timer> _timerDic = new Dictionary<string, Timer>();
 
@@ -20,28 +19,27 @@ public class TimerManager : Singleton<TimerManager>
         }
         // Reusing a name resets that timer to zero.
         _timerDic[pTimerName].Init();
-        _currTimer = _timerDic[pTimerName];
     }
 
     void Update()
     {
-        if(_currTimer!=null)
-        _currTimer.Update();
+        foreach (Timer timer in _timerDic.Values)
+        {
+            timer.Update();
+        }
     }
 
     /// <summary>
-    /// The name is not checked, so this always stops the current timer. It returns -1 when none is
-    /// running.
+    /// Returns the named timer's seconds, or -1 when no timer of that name was started.
     /// </summary>
     public float StopTimer(string pTimerName)
     {
-        if(_currTimer==null)
+        if(!_timerDic.ContainsKey(pTimerName))
         {
             return -1;
         }
-        _rtTime= _currTimer.Stop();
+        _rtTime= _timerDic[pTimerName].Stop();
         // After this call the timer no longer advances until StartTimer is called again.
-        _currTimer = null;
         return _rtTime;
     }
 }

@@ -65,6 +65,7 @@ public class LevelTests : GameTest
         Assert.Equal(stars, PlayerPrefs.GetInt("FixedLevel4"));
         Assert.True(PlayerPrefs.HasKey("ReadyLevel5"));
         Assert.Equal(4, PlayerPrefs.GetInt("HowManyFixedLevel"));
+        Assert.Matches(@"progression Complete FixedLevel4PassTime [1-9]", Printed);
     }
 
     [Fact]

@@ -189,17 +189,20 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void TimerCountsOnlyTheCurrentTimerUntilItIsStopped()
+    public void TimersRunByNameUntilTheyAreStopped()
     {
         TimerManager timers = Singleton<TimerManager>.Instance;
         timers.StartTimer("a");
         Run("wait 1");
         timers.StartTimer("b");
         Run("wait 2");
-        Assert.Equal(2f, timers.StopTimer("a"), 1);
-        Assert.Equal(-1f, timers.StopTimer("b"));
-        timers.StartTimer("b");
+        Assert.Equal(3f, timers.StopTimer("a"), 1);
+        Run("wait 1");
+        Assert.Equal(3f, timers.StopTimer("b"), 1);
+        Assert.Equal(3f, timers.StopTimer("a"), 1);
+        Assert.Equal(-1f, timers.StopTimer("c"));
+        timers.StartTimer("a");
         Run("wait 0.5");
-        Assert.Equal(0.5f, timers.StopTimer("b"), 1);
+        Assert.Equal(0.5f, timers.StopTimer("a"), 1);
     }
 }

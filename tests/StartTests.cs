@@ -66,8 +66,9 @@ public class StartTests : GameTest
     [Fact]
     public void QuitSendsThePlayTimeAndTheMaxLevel()
     {
-        Run("wait 5", "quit");
+        Play(1);
+        Run("wait 3.5", "quit");
         Assert.Matches(@"progression Complete Statistic1PlayTime [45]\b", Printed);
-        Assert.Contains("[analytics] progression Complete Statistic1MaxLevel 0", Printed);
+        Assert.Contains("[analytics] progression Complete Statistic1MaxLevel 1", Printed);
     }
 }
