@@ -69,6 +69,12 @@ public class DailyTests : GameTest
         Solve();
         Assert.Equal(110, Game.PlayerCoins);
         Assert.Equal(new[] { "DailyChallengePanel", "SecondPagePanel" }, Screen());
+
+        Run("click SecondPagePanel/back_Button", "click SecondPagePanel/back_Button");
+        Assert.Equal("MainUIPanel", Screen()[0]);
+        Play(1);
+        Solve();
+        Assert.True(PlayerPrefs.HasKey("FixedLevel1"));
     }
 
     [Fact]

@@ -94,6 +94,35 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void TapsTurnEachPieceThroughItsStatesAndOpenSides()
+    {
+        Dictionary<PumpType, string[]> sides = new Dictionary<PumpType, string[]>
+        {
+            { PumpType.SingleLine, new[] { "LeftAndRight", "TopAndBottom" } },
+            { PumpType.DoubleLine, new[] { "TopAndBottom LeftAndRight", "TopAndBottom LeftAndRight" } },
+            { PumpType.SingleCurve, new[] { "TopAndRight", "BottomAndRight", "LeftAndBottom", "TopAndLeft" } },
+            { PumpType.DoubleCurve, new[] { "LeftAndBottom TopAndRight", "TopAndLeft BottomAndRight" } },
+        };
+        Start("HowManyFixedLevel=30");
+        int level = DataFromExcelReal.test1.FindIndex(l => l.SelectMany(r => r).Any(c => c.StartsWith("2,")) && l.SelectMany(r => r).Any(c => c.StartsWith("4,"))) + 1;
+        Play(1);
+        Board.LoadLevel(level);
+        HashSet<PumpType> seen = new HashSet<PumpType>();
+        foreach (Pump pump in Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null && sides.ContainsKey(p.m_type)))
+        {
+            seen.Add(pump.m_type);
+            for (int tap = 0; tap < pump.m_PumpRotateCount; tap++)
+            {
+                int state = pump.m_currRotateState;
+                Run("pump " + pump.row + " " + pump.column);
+                Assert.Equal((state + 1) % pump.m_PumpRotateCount, pump.m_currRotateState);
+                Assert.Equal(sides[pump.m_type][pump.m_currRotateState], string.Join(" ", pump.m_dirType));
+            }
+        }
+        Assert.Equal(4, seen.Count);
+    }
+
+    [Fact]
     public void PanelStackPushesOnlyStackTypesAndNeverPopsTheMainMenu()
     {
         Transform main = Singleton<MainUIPanelManager>.Instance.transform;
