@@ -200,16 +200,25 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void WinningLevelSixteenAsksForARatingAndFiveStarsOpenTheStore()
+    public void WinningLevelSixteenAsksForARatingThatStaysOpenClosesOrOpensTheStore()
     {
         Start("HowManyFixedLevel=15", "ReadyLevel16=0");
         Play(16);
         Solve();
         Assert.Contains("RatePanel: [starsPanel/0]", Run("show"));
+        Run("click ConfigUIPanel/RatePanel/starsPanel/1", "wait 1");
+        Assert.True(PlayerPrefs.HasKey("IsNeverJumpRate"));
+        Assert.Equal("ConfigUIPanel", Screen()[0]);
         Run("click ConfigUIPanel/RatePanel/starsPanel/4", "wait 1");
         Assert.Contains("[store] open market://details?id=com.water.pipe.plumber", Printed);
-        Assert.True(PlayerPrefs.HasKey("IsNeverJumpRate"));
         Assert.Equal(new[] { "SecondPagePanel", "FixedLevelPanel" }, Screen());
+
+        Start("HowManyFixedLevel=15");
+        Play(16);
+        Solve();
+        Run("click ConfigUIPanel/RatePanel/starsPanel/2", "wait 1");
+        Assert.Equal(new[] { "SecondPagePanel", "FixedLevelPanel" }, Screen());
+        Assert.Equal(1, Count(Printed, "[store] open"));
     }
 
     [Fact]
