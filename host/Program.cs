@@ -27,7 +27,15 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            string output = Player.Execute(line);
+            string output;
+            try
+            {
+                output = Player.Execute(line);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
+            {
+                output = Player.Execute("help");
+            }
             Console.Write(output == "" || output.EndsWith("\n") ? output : output + "\n");
         }
         World.Quit();

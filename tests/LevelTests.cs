@@ -183,6 +183,8 @@ public class LevelTests : GameTest
         Assert.Equal("NewBieGuidePanel", Screen()[0]);
         Run("click NewBieGuidePanel/myClickImg", "wait 10");
         Assert.Equal("ScoreUIPanel", Screen()[0]);
+        Assert.Equal(3, PlayerPrefs.GetInt("FixedLevel1"));
+        Assert.True(PlayerPrefs.HasKey("ReadyLevel2"));
 
         Run("click ScoreUIPanel/NextBtn", "wait 2");
         Assert.Equal("NewBieGuidePanel", Screen()[0]);

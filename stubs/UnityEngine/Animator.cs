@@ -24,7 +24,7 @@ namespace UnityEngine
             clips[parameter] = events;
         }
 
-        public bool GetBool(string name)
+        private bool GetBool(string name)
         {
             return bools.TryGetValue(name, out bool value) && value;
         }

@@ -24,9 +24,6 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts; Unity logs them and the frame goes on.</summary>
         public static readonly List<Exception> errors = new List<Exception>();
 
-        /// <summary>Simulated seconds since the world began.</summary>
-        public static double time { get { return frameCount / 30.0; } }
-
         /// <summary>Destroys every object and forgets all pending work: a fresh world.</summary>
         public static void Reset()
         {
