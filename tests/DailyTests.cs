@@ -26,16 +26,6 @@ public class DailyTests : GameTest
         return dir;
     }
 
-    private static int Count(string text, string part)
-    {
-        return text.Split(part).Length - 1;
-    }
-
-    private static Pump[] Pumps()
-    {
-        return Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null).ToArray();
-    }
-
     private void PlayChallenge(int level)
     {
         Run("click MainUIPanel/DailyChallengeButton", "click " + Challenges + level + "/" + level, "wait 1.5");

@@ -62,6 +62,17 @@ public abstract class GameTest : IDisposable
 
     protected static List<Pump> Route { get { return Singleton<WPProxy>.Instance.GetTargetPumpData(); } }
 
+    /// <summary>The pumps on the board.</summary>
+    protected static Pump[] Pumps()
+    {
+        return Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null).ToArray();
+    }
+
+    protected static int Count(string text, string part)
+    {
+        return text.Split(part).Length - 1;
+    }
+
     protected static Pump At(int row, int column)
     {
         return Singleton<WPProxy>.Instance.CheckIfPumpDataExist(row, column);

@@ -7,11 +7,6 @@ using Xunit;
 /// <summary>Jobs 5 to 11 and 14 to 16 and 18: the fixed levels and what winning them leads to.</summary>
 public class LevelTests : GameTest
 {
-    private static int Count(string text, string part)
-    {
-        return text.Split(part).Length - 1;
-    }
-
     private static bool Blown(Pump pump)
     {
         return !pump.transform.GetChild(0).GetComponent<Image>().enabled;
@@ -43,7 +38,7 @@ public class LevelTests : GameTest
         Play(4);
         Assert.Equal("LEVEL 4", Find<Text>("BattleUIPanel/topPanel/WhichLevelText").text);
         Assert.Equal(4, Find<GridLayoutGroup>("WaterPumpGamePanel/PumpPanel").constraintCount);
-        Pump spare = Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).First(p => p != null && !p.m_isChose);
+        Pump spare = Pumps().First(p => !p.m_isChose);
         int state = spare.m_currRotateState;
         Run("pump " + spare.row + " " + spare.column);
         Assert.NotEqual(state, spare.m_currRotateState);
@@ -128,7 +123,7 @@ public class LevelTests : GameTest
     {
         Start("HowManyFixedLevel=5", "FixedLevel2=3", "ReadyLevel6=0");
         Play(6);
-        Pump[] pumps = Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null).ToArray();
+        Pump[] pumps = Pumps();
         Run("click BattleUIPanel/bottomPanel/clearNoUsePump", "wait 1");
         Assert.Equal(50, Game.PlayerCoins);
         Assert.True(pumps.Where(p => !p.m_isChose).All(Blown));
@@ -198,7 +193,7 @@ public class LevelTests : GameTest
         Assert.Equal("NewBieGuidePanel", Screen()[0]);
         Run("click NewBieGuidePanel/myClickImg", "wait 1");
         Assert.Equal(100, Game.PlayerCoins);
-        Assert.True(Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null && !p.m_isChose).All(Blown));
+        Assert.True(Pumps().Where(p => !p.m_isChose).All(Blown));
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class RuleTests : GameTest
         Assert.Equal("1,1 2,1 3,1 3,2 3,3 4,3 5,3", Cells(Route));
 
         Run("click SecondPagePanel/back_Button", "click " + Levels + "3/bg_Image", "wait 1.5");
-        Pump[] pumps = Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null).ToArray();
+        Pump[] pumps = Pumps();
         Assert.Equal(PumpType.StartPump, Route[0].m_type);
         Assert.Equal(PumpType.EndPump, Route.Last().m_type);
         Assert.Equal(pumps.Where(p => p.m_isChose).OrderBy(p => p.row * 6 + p.column), Route.OrderBy(p => p.row * 6 + p.column));
@@ -107,8 +107,9 @@ public class RuleTests : GameTest
         int level = DataFromExcelReal.test1.FindIndex(l => l.SelectMany(r => r).Any(c => c.StartsWith("2,")) && l.SelectMany(r => r).Any(c => c.StartsWith("4,"))) + 1;
         Play(1);
         Board.LoadLevel(level);
+        Run("wait 1.5");
         HashSet<PumpType> seen = new HashSet<PumpType>();
-        foreach (Pump pump in Singleton<WPProxy>.Instance.GetPumpData().SelectMany(r => r).Where(p => p != null && sides.ContainsKey(p.m_type)))
+        foreach (Pump pump in Pumps().Where(p => sides.ContainsKey(p.m_type)))
         {
             seen.Add(pump.m_type);
             for (int tap = 0; tap < pump.m_PumpRotateCount; tap++)

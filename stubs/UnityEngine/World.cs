@@ -12,7 +12,8 @@ namespace UnityEngine
 {
     public static class World
     {
-        public const float FrameTime = 1f / 30f;
+        private const int FramesPerSecond = 30;
+        public const float FrameTime = 1f / FramesPerSecond;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
@@ -103,7 +104,7 @@ namespace UnityEngine
         /// <summary>Runs frames until the given simulated seconds have passed.</summary>
         public static void Advance(float seconds)
         {
-            long frames = (long)Math.Round(seconds * 30.0);
+            long frames = (long)Math.Round(seconds * FramesPerSecond);
             for (long i = 0; i < frames; i++)
             {
                 Frame();
@@ -143,7 +144,7 @@ namespace UnityEngine
 
         internal static long FrameAfter(double seconds)
         {
-            return frameCount + Math.Max(1, (long)Math.Ceiling(seconds * 30.0 - 1e-6));
+            return frameCount + Math.Max(1, (long)Math.Ceiling(seconds * FramesPerSecond - 1e-6));
         }
 
         private static bool Runs(MonoBehaviour behaviour)
