@@ -13,6 +13,7 @@ public class FixedLevelPanelManager : Singleton<FixedLevelPanelManager>, IManage
     private Transform m_scrollView;
 
     private bool _viewFlag = false;
+    private bool m_isAutoMode = false;
 
     public bool viewFlag
     {
@@ -28,12 +29,12 @@ public class FixedLevelPanelManager : Singleton<FixedLevelPanelManager>, IManage
     }
 
     /// <summary>
-    /// Every caller passes false on its way back to the fixed levels, which ends the daily
-    /// challenge mode.
+    /// Stores the daily challenge mode that Init applies; every caller passes false, so showing
+    /// the list ends the daily challenge mode.
     /// </summary>
     public void SetData(bool pIsAutoMode)
     {
-        Singleton<DailyChallengePanelManager>.Instance.m_isNowAutoMode = pIsAutoMode;
+        m_isAutoMode = pIsAutoMode;
     }
 
     public void Init()
@@ -44,6 +45,7 @@ public class FixedLevelPanelManager : Singleton<FixedLevelPanelManager>, IManage
             FindView();
             AddEventListener();
         }
+        Singleton<DailyChallengePanelManager>.Instance.m_isNowAutoMode = m_isAutoMode;
         //初始化 star、lock
         for (int i = 0; i < m_scrollView.childCount; i++)
         {

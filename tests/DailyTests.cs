@@ -68,6 +68,18 @@ public class DailyTests : GameTest
     }
 
     [Fact]
+    public void CoinAdFromAToolKeepsTheDailyChallengeSoItsWinPays()
+    {
+        Start("HowManyFixedLevel=26", "PlayerCoins=10", "_hasGuideAdTrans=0");
+        PlayChallenge(1);
+        Run("click BattleUIPanel/bottomPanel/tips4Pumps", "click ConfigUIPanel/AdPanel/adButton", "click ConfigUIPanel/Image/closeButton");
+        Solve();
+        Assert.Contains("\"You have got 10 coins!\"", Run("show"));
+        Assert.StartsWith("1,3,10;2,0,0;", PlayerPrefs.GetString("MyChallengeResult"));
+        Assert.False(PlayerPrefs.HasKey("FixedLevel0"));
+    }
+
+    [Fact]
     public void GeneratorFilesBoardsIntoTheTierFilesThroughTheMarker()
     {
         string dir = CopyTierFiles();
