@@ -78,7 +78,7 @@ public static class Player
 
     /// <summary>
     /// An object named "mask" covers, as a full image does, what comes before it among its
-    /// siblings and below them.
+    /// siblings and below them; one that is a panel's own child also covers the panels under it.
     /// </summary>
     private static bool IsCovered(Transform target)
     {
@@ -88,7 +88,8 @@ public static class Player
             for (int i = 0; i < t.parent.childCount; i++)
             {
                 Transform sibling = t.parent.GetChild(i);
-                if (after && sibling.name == "mask" && sibling.gameObject.activeSelf)
+                Transform mask = t.parent == Canvas ? sibling.Find("mask") : sibling;
+                if (after && mask != null && mask.name == "mask" && mask.gameObject.activeInHierarchy)
                 {
                     return true;
                 }

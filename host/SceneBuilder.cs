@@ -44,6 +44,7 @@ public static class SceneBuilder
         BuildConfigUIPanel(canvas);
         Transform guide = Panel(canvas, "NewBieGuidePanel");
         guide.gameObject.AddComponent<NewBieGuidePanelManager>();
+        Image(guide, "mask");
         Image(guide, "myClickImg");
         Image(guide, "myClickImg/myClickTargetImg");
         Image(guide, "myClickImg/Finger");

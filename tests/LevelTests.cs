@@ -176,6 +176,7 @@ public class LevelTests : GameTest
             Turn(pipe);
         }
         Assert.Equal("NewBieGuidePanel", Screen()[0]);
+        Assert.Equal("StartPointPump(Clone) is covered", Run("pump " + Route[0].row + " " + Route[0].column));
         Run("click NewBieGuidePanel/myClickImg", "wait 10");
         Assert.Equal("ScoreUIPanel", Screen()[0]);
         Assert.Equal(3, PlayerPrefs.GetInt("FixedLevel1"));
