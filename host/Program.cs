@@ -1,8 +1,10 @@
 // Stand-in for the Unity player: builds the scene, starts it as Unity would and reads typed
-// commands (see README); with "generate" it starts the daily-board generator instead. It is not
-// Unity.
+// commands (see README); with "generate" it starts the daily-board generator instead, which takes
+// the same commands. It is not Unity.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -15,11 +17,30 @@ public static class Program
         World.Frame();
         if (args.Length > 0 && args[0] == "generate")
         {
-            // Nothing in the scripts starts the generator, so the start does; it runs until stopped.
+            // Nothing in the scripts starts the generator, so the start does; it runs until stopped
+            // or "quit", taking typed commands between frames.
             Player.Canvas.Find("AutoRun").gameObject.SetActive(true);
             Singleton<AutoRunManager>.Instance.Init();
+            ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
+            new Thread(() =>
+            {
+                string input;
+                while ((input = Console.ReadLine()) != null)
+                {
+                    typed.Enqueue(input);
+                }
+            }) { IsBackground = true }.Start();
             while (true)
             {
+                while (typed.TryDequeue(out string command))
+                {
+                    if (command.Trim() == "quit")
+                    {
+                        World.Quit();
+                        return;
+                    }
+                    Execute(command);
+                }
                 World.Frame();
             }
         }
@@ -27,18 +48,24 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            string output;
-            try
-            {
-                output = Player.Execute(line);
-            }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
-            {
-                output = Player.Execute("help");
-            }
-            Console.Write(output == "" || output.EndsWith("\n") ? output : output + "\n");
+            Execute(line);
         }
         World.Quit();
+    }
+
+    /// <summary>Runs a typed command and prints what it prints; a mistyped one prints the command list.</summary>
+    private static void Execute(string line)
+    {
+        string output;
+        try
+        {
+            output = Player.Execute(line);
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
+        {
+            output = Player.Execute("help");
+        }
+        Console.Write(output == "" || output.EndsWith("\n") ? output : output + "\n");
     }
 
     /// <summary>The tier files' folder, src/StreamingAssets of this checkout.</summary>

@@ -61,6 +61,8 @@ public static class SceneBuilder
         selfGenManager.m_howManyPipes = Text(selfGen, "howManyPipesText");
         selfGenManager.m_selfClearExtra = Button(selfGen, "clearExtraButton");
         selfGenManager.m_self4PipesTips = Button(selfGen, "fourPipesTipsButton");
+        // Bound in the scene as Unity's inspector binds a button to a public method.
+        Button(selfGen, "nextSolutionButton").onClick.AddListener(() => Singleton<WaterPumpGamePanelManager>.Instance.GetNextEndWinPath());
 
         Transform autoRun = Panel(canvas, "AutoRun");
         autoRun.gameObject.AddComponent<AutoRunManager>().m_PumpPrefabs = pumpPrefabs;

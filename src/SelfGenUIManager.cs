@@ -69,9 +69,8 @@ public class SelfGenUIManager : Singleton<SelfGenUIManager>
             // With 10 targets and index 0, (10-1-0)/4 is 2, so a full group of 4 is used. At index
             // 8, 1/4 is 0, so the remainder 1%4 gives a group of 1.
             m_currLength4Tips = (list.Count - 1 - m_start4TipsIndex) / 4 == 0 ? (list.Count - 1 - m_start4TipsIndex) % 4 : 4;
-            // The loop stops before the last two entries of the list, so they are never rotated by
-            // a hint.
-            while(m_start4TipsIndex < list.Count - 1 - 1 && m_lengt4Tis < m_currLength4Tips)
+            // The loop stops before the last entry of the list, the faucet once it is reversed.
+            while(m_start4TipsIndex < list.Count - 1 && m_lengt4Tis < m_currLength4Tips)
             {
                 // 根据是四个一组，可能有重复的不需要的提示
                

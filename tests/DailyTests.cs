@@ -173,6 +173,13 @@ public class DailyTests : GameTest
         Assert.Contains(Route.Skip(4).Take(Route.Count - 6), p => p.m_currRotateState != p.m_winRotateState);
         Run("click SelfGenUI/fourPipesTipsButton");
         Assert.True(Route.Skip(4).Take(4).All(p => p.m_currRotateState == p.m_winRotateState));
+        for (int i = 8; i < Route.Count - 1; i += 4)
+        {
+            Run("click SelfGenUI/fourPipesTipsButton");
+        }
+        Assert.True(Route.Take(Route.Count - 1).All(p => p.m_currRotateState == p.m_winRotateState));
+        Run("pump " + Route.Last().row + " " + Route.Last().column, "wait 10");
+        Assert.Contains("\"You have got 10 coins!\"", Run("show"));
     }
 
     [Fact]
@@ -184,7 +191,7 @@ public class DailyTests : GameTest
         List<string> routes = new List<string>();
         for (int i = 0; i <= end.mPath.Count; i++)
         {
-            Board.GetNextEndWinPath();
+            Run("click SelfGenUI/nextSolutionButton");
             Assert.Equal(PumpType.StartPump, Route[0].m_type);
             Assert.Same(end, Route.Last());
             routes.Add(string.Join(" ", Route.Select(p => p.row + "," + p.column)));
