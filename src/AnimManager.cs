@@ -33,7 +33,7 @@ public class AnimManager : Singleton<AnimManager> {
 		// The index moves forward even when the call returns nothing, so each step is asked for
 		// only once.
 		m_currPump = Singleton<WaterPumpGamePanelManager>.Instance.GetNextAnimDir(m_CurrAnimIndex++, out m_foreWinState, out m_nextWinState);
-		m_CurrAnimator = m_currPump.m_AnimList;
+		m_CurrAnimator = m_currPump == null ? null : m_currPump.m_AnimList;
 		// The sequence stops when both directions stay at -10 or there is no pump or animator
 		// list; no further clip is started, so the chain ends here.
 		if(m_foreWinState == -10 && m_nextWinState == -10 || m_currPump == null || m_CurrAnimator == null) {

@@ -238,6 +238,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 				{
 					m_levelDicccc.Add(pClassName, 1);
 					m_levelCounttt += 1;
+					m_isOver = m_levelCounttt == 5;
 				}
 				pWhichLevel = -1;
 				return -1;

@@ -127,11 +127,12 @@ public class ScoreUIPanelManager : Singleton<ScoreUIPanelManager>, IManagerHandl
 
             if (Singleton<DailyChallengePanelManager>.Instance.m_isNowAutoMode)
             {
-                // Daily challenge levels stop at 5; past that, level 5 is reloaded.
+                // Daily challenge levels stop at 5; past that, the counter is rolled back and level 5
+                // is reloaded.
                 if (++Singleton<DailyChallengePanelManager>.Instance.m_currDailyChallengeLevel <= 5)
                     Singleton<WaterPumpGamePanelManager>.Instance.SelfGenLoadLevel(Singleton<DailyChallengePanelManager>.Instance.m_currDailyChallengeLevel, Singleton<MyGameManager>.Instance._loginDays);
                 else
-                    Singleton<WaterPumpGamePanelManager>.Instance.SelfGenLoadLevel(5, Singleton<MyGameManager>.Instance._loginDays);
+                    Singleton<WaterPumpGamePanelManager>.Instance.SelfGenLoadLevel(--Singleton<DailyChallengePanelManager>.Instance.m_currDailyChallengeLevel, Singleton<MyGameManager>.Instance._loginDays);
             }
             else
             {
@@ -312,12 +313,11 @@ public class ScoreUIPanelManager : Singleton<ScoreUIPanelManager>, IManagerHandl
             m_starsEffList[m_starEffIndex].gameObject.SetActive(true);
             yield return new WaitForSeconds(0.3f);
             StartCoroutine(PlayStarsIntiaEff());
-
+            yield break;
         }
 
 
-        // Runs at the end of every call, including the ones that revealed a star, so the mask is
-        // cleared on the first run rather than after the last star.
+        // Runs once no star is left to reveal, so the mask stays on through the stars.
         m_Mask.SetActive(false);
     }
 

@@ -258,7 +258,8 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
 
     /// <summary>
     /// Returns the pump at position index on the target route. The out values give the direction
-    /// codes to its previous and next neighbour, from GetLocation. At each end of the route the
+    /// codes from its previous neighbour to it and from it to its next neighbour, from GetLocation,
+    /// so both follow the flow. At each end of the route the
     /// missing side is -1. A null neighbour gives -10 and a null result.
     /// </summary>
     public Pump GetNextAnimDir(int index, out int foreWinState, out int nextWinState)
@@ -274,8 +275,6 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                 nextWinState = -10;
                 return null;
             }
-            // Here the current pump is passed first. In the middle case below, the neighbour is
-            // passed first on both sides.
             nextWinState = GetLocation(m_currAnimPumpData.row, m_nextAnimPumpData.row, m_currAnimPumpData.column, m_nextAnimPumpData.column);
             return m_currAnimPumpData;
         }
@@ -302,7 +301,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
             return null;
         }
         foreWinState = GetLocation(m_foreAnimPumpData.row, m_currAnimPumpData.row, m_foreAnimPumpData.column, m_currAnimPumpData.column);
-        nextWinState = GetLocation(m_nextAnimPumpData.row, m_currAnimPumpData.row, m_nextAnimPumpData.column, m_currAnimPumpData.column);
+        nextWinState = GetLocation(m_currAnimPumpData.row, m_nextAnimPumpData.row, m_currAnimPumpData.column, m_nextAnimPumpData.column);
         return m_currAnimPumpData;
     }
     /// <summary>
@@ -1099,6 +1098,12 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
         }
         else if (RecursionMainNotAI(pExDirType, pNextPumpData, pPlayFlow))
         {
+            // Deeper steps of the player's check (path index -1) only hand the result back, so the
+            // win block below runs once, in the step called from StartCheckWin.
+            if (pPathIndex == -1)
+            {
+                return true;
+            }
             _oneTimeBattleTime = Singleton<TimerManager>.Instance.StopTimer("OneTimeBattleTimer");
 
             // Fixed levels and daily generated levels keep separate timers and statistics keys.

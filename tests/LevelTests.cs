@@ -180,6 +180,7 @@ public class LevelTests : GameTest
         Run("click NewBieGuidePanel/myClickImg", "wait 10");
         Assert.Equal("ScoreUIPanel", Screen()[0]);
         Assert.Equal(3, PlayerPrefs.GetInt("FixedLevel1"));
+        Assert.Equal(2, Count(Printed, "progression Complete FixedLevel1PassTime"));
         Assert.True(PlayerPrefs.HasKey("ReadyLevel2"));
 
         Run("click ScoreUIPanel/NextBtn", "wait 2");

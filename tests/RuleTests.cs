@@ -28,6 +28,9 @@ public class RuleTests : GameTest
         for (int i = 1; i < Route.Count; i++)
         {
             Assert.Equal(1, System.Math.Abs(Route[i].row - Route[i - 1].row) + System.Math.Abs(Route[i].column - Route[i - 1].column));
+            Board.GetNextAnimDir(i - 1, out _, out int leaves);
+            Board.GetNextAnimDir(i, out int enters, out _);
+            Assert.Equal(leaves, enters);
         }
     }
 
