@@ -36,9 +36,9 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 
 	private Dictionary<int, int> m_levelDic = new Dictionary<int, int>();
 
-	private Dictionary<int, int> m_levelDicccc = new Dictionary<int, int>();
+	private Dictionary<int, int> m_fullLevelDic = new Dictionary<int, int>();
 
-	private int m_levelCounttt;
+	private int m_fullLevelCount;
 
 	private List<Pump> m_WinPumpData = new List<Pump>();
 
@@ -84,7 +84,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 		Singleton<WPProxy>.Instance.ClearAutoPumpData();
 		for (int i = 0; i < m_PumpPrefabList.Count; i++)
 		{
-			UnityEngine.Object.Destroy(m_PumpPrefabList[i]);
+			Destroy(m_PumpPrefabList[i]);
 		}
 		m_PumpPrefabList.Clear();
 		Singleton<DataSelfGenerate>.Instance.GenNewLevel();
@@ -109,23 +109,23 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 		{
 			return;
 		}
-		int num;
-		if (int.TryParse(array[0], out num) && num != -1)
+		int value;
+		if (int.TryParse(array[0], out value) && value != -1)
 		{
 			// Prefab numbers start at 1, so a value of 0 or above the prefab count would index out
 			// of range.
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(m_PumpPrefabs[num - 1], Vector3.zero, Quaternion.identity);
+			GameObject gameObject = Instantiate(m_PumpPrefabs[value - 1], Vector3.zero, Quaternion.identity);
 			gameObject.transform.SetParent(m_PumpPanel);
 			m_PumpPrefabList.Add(gameObject);
 			Pump component = gameObject.GetComponent<Pump>();
 			if (component != null)
 			{
-				num = 0;
-				// When the rotation field does not parse, num stays 0 after TryParse and the
+				value = 0;
+				// When the rotation field does not parse, value stays 0 after TryParse and the
 				// rotation is left unchanged.
-				if (int.TryParse(array[2], out num))
+				if (int.TryParse(array[2], out value))
 				{
-					component.m_currRotateState = num - 1;
+					component.m_currRotateState = value - 1;
 				}
 				component.row = row;
 				component.column = column;
@@ -170,17 +170,17 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 			}
 		}
 		StartCheckWin(m_startPump, true);
-		var mtempTarget = GetEndPumpShortPath();
+		var shortPath = GetEndPumpShortPath();
 		// Once m_isOver is set no further grid is built; otherwise a new grid is made after each
 		// check whether or not it was kept.
 		if(!m_isOver){
-			if(mtempTarget!=null){
+			if(shortPath!=null){
 				// Count minus 2 drops the start and end pumps, so the tier is decided by the pipes
 				// between them. A route of 12 entries gives 10 pipes, the lowest count that gets a
 				// tier.
-				m_availLevel = GetAvailLevel(mtempTarget.Count - 2, out m_whichLevel);
+				m_availLevel = GetAvailLevel(shortPath.Count - 2, out m_whichLevel);
 				if(m_availLevel!=-1){
-					Debug.Log ("+++++++++++++++++++++++DailyChallengeLevel:" + m_availLevel + ";m_whichLevel:" + m_whichLevel + ";m_WinPumpData.Count:" + (mtempTarget.Count - 2));
+					Debug.Log ("+++++++++++++++++++++++DailyChallengeLevel:" + m_availLevel + ";m_whichLevel:" + m_whichLevel + ";m_WinPumpData.Count:" + (shortPath.Count - 2));
 					RecordGenData(m_availLevel,m_whichLevel);
 				}
 			}
@@ -232,13 +232,13 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 			}
 			else
 			{
-				// Each tier that fills up is counted once in m_levelCounttt, so it ends at 5 when
+				// Each tier that fills up is counted once in m_fullLevelCount, so it ends at 5 when
 				// every tier has 100 levels.
-				if (!m_levelDicccc.ContainsKey(pClassName))
+				if (!m_fullLevelDic.ContainsKey(pClassName))
 				{
-					m_levelDicccc.Add(pClassName, 1);
-					m_levelCounttt += 1;
-					m_isOver = m_levelCounttt == 5;
+					m_fullLevelDic.Add(pClassName, 1);
+					m_fullLevelCount += 1;
+					m_isOver = m_fullLevelCount == 5;
 				}
 				pWhichLevel = -1;
 				return -1;
@@ -330,36 +330,35 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 		{
 			return null;
 		}
-		int num = -1;
-		bool flag = true;
+		int shortestLength = -1;
+		bool isFirst = true;
 		int pPathIndex = -1;
-		Dictionary<int, List<int>>.Enumerator enumerator = m_endPump.m_position.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (var pair in m_endPump.m_position)
 		{
-			if (flag)
+			if (isFirst)
 			{
-				if (enumerator.Current.Value.Count != 0)
+				if (pair.Value.Count != 0)
 				{
-					if (m_startPump.m_position.ContainsKey(enumerator.Current.Key) && m_startPump.m_position[enumerator.Current.Key].Count != 0)
+					if (m_startPump.m_position.ContainsKey(pair.Key) && m_startPump.m_position[pair.Key].Count != 0)
 					{
 						// Only the first step recorded for each path is used on both pumps; a path
 						// index with no entry on the start pump is skipped.
-						num = enumerator.Current.Value[0] - m_startPump.m_position[enumerator.Current.Key][0];
-						pPathIndex = enumerator.Current.Key;
-						flag = false;
+						shortestLength = pair.Value[0] - m_startPump.m_position[pair.Key][0];
+						pPathIndex = pair.Key;
+						isFirst = false;
 					}
 				}
 			}
-			else if (enumerator.Current.Value.Count != 0)
+			else if (pair.Value.Count != 0)
 			{
-				if (m_startPump.m_position.ContainsKey(enumerator.Current.Key))
+				if (m_startPump.m_position.ContainsKey(pair.Key))
 				{
-					if (m_startPump.m_position[enumerator.Current.Key].Count != 0)
+					if (m_startPump.m_position[pair.Key].Count != 0)
 					{
-						if (enumerator.Current.Value[0] - m_startPump.m_position[enumerator.Current.Key][0] < num)
+						if (pair.Value[0] - m_startPump.m_position[pair.Key][0] < shortestLength)
 						{
-							num = enumerator.Current.Value[0] - m_startPump.m_position[enumerator.Current.Key][0];
-							pPathIndex = enumerator.Current.Key;
+							shortestLength = pair.Value[0] - m_startPump.m_position[pair.Key][0];
+							pPathIndex = pair.Key;
 						}
 					}
 				}
@@ -415,10 +414,10 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 		{
 			for (int i = 0; i < m_WinPumpData.Count; i++)
 			{
-				List<int> list2 = m_WinPumpData[i].m_position[pPathIndex];
-				for (int y = 0; y < list2.Count; y++)
+				List<int> steps = m_WinPumpData[i].m_position[pPathIndex];
+				for (int y = 0; y < steps.Count; y++)
 				{
-					if (x == list2[y])
+					if (x == steps[y])
 					{
 						list.Add(m_WinPumpData[i]);
 					}
@@ -433,62 +432,30 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 	/// Path 1 begins at the start pump with step 1. The walk follows its first outlet direction;
 	/// the direction handed on is the side the water enters the neighbour from.
 	/// </summary>
-	private bool StartCheckWin(Pump m_startPump, bool isAI = true)
+	private bool StartCheckWin(Pump pStartPump, bool isAI = true)
 	{
 		if (isAI)
 		{
-			m_startPump.mPath.Add(1);
-			m_startPump.m_position.Add(1, new List<int>
-			{
-				1
-			});
+			pStartPump.mPath.Add(1);
+			pStartPump.m_position.Add(1, new List<int> { 1 });
 		}
-		switch (m_startPump.m_dirType[0])
+		switch (pStartPump.m_dirType[0])
 		{
 			case PumpDirType.Top:
-			{
-				PumpDirType pExDirType = PumpDirType.Bottom;
-				int pPathIndex = 1;
-				int pPumpIndex = 1;
-				List<Pump> list = new List<Pump>();
-				list.Add(m_startPump);
-				return CheckNextPump(pExDirType, pPathIndex, pPumpIndex, list, CheckIfPumpExist(m_startPump.row - 1, m_startPump.column), isAI);
-			}
+				return CheckNextPump(PumpDirType.Bottom, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row - 1, pStartPump.column), isAI);
 			case PumpDirType.Right:
-			{
-				PumpDirType pExDirType = PumpDirType.Left;
-				int pPathIndex = 1;
-				int pPumpIndex = 1;
-				List<Pump> list = new List<Pump>();
-				list.Add(m_startPump);
-				return CheckNextPump(pExDirType, pPathIndex, pPumpIndex, list, CheckIfPumpExist(m_startPump.row, m_startPump.column + 1), isAI);
-			}
+				return CheckNextPump(PumpDirType.Left, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row, pStartPump.column + 1), isAI);
 			case PumpDirType.Bottom:
-			{
-				PumpDirType pExDirType = PumpDirType.Top;
-				int pPathIndex = 1;
-				int pPumpIndex = 1;
-				List<Pump> list = new List<Pump>();
-				list.Add(m_startPump);
-				return CheckNextPump(pExDirType, pPathIndex, pPumpIndex, list, CheckIfPumpExist(m_startPump.row + 1, m_startPump.column), isAI);
-			}
+				return CheckNextPump(PumpDirType.Top, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row + 1, pStartPump.column), isAI);
 			case PumpDirType.Left:
-			{
-				PumpDirType pExDirType = PumpDirType.Right;
-				int pPathIndex = 1;
-				int pPumpIndex = 1;
-				List<Pump> list = new List<Pump>();
-				list.Add(m_startPump);
-				return CheckNextPump(pExDirType, pPathIndex, pPumpIndex, list, CheckIfPumpExist(m_startPump.row, m_startPump.column - 1), isAI);
-			}
+				return CheckNextPump(PumpDirType.Right, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row, pStartPump.column - 1), isAI);
 		}
 		return false;
 	}
 
 	private Pump CheckIfPumpExist(int pRow, int pColumn)
 	{
-		Pump result = Singleton<WPProxy>.Instance.CheckIfAutoPumpDataExist(pRow, pColumn);
-		return result;
+		return Singleton<WPProxy>.Instance.CheckIfAutoPumpDataExist(pRow, pColumn);
 	}
 
 	/// <summary>
@@ -505,15 +472,11 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 		{
 			if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 			{
-				Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-				int key = pPathIndex;
-				var item = new List<int>();
-				item.Add(pPumpIndex = pPumpIndex + 1);
-				m_position.Add(key, item);
+				pNextPumpData.m_position.Add(pPathIndex, new List<int> { ++pPumpIndex });
 			}
 			else
 			{
-				pNextPumpData.m_position[pPathIndex].Add(pPumpIndex = pPumpIndex + 1);
+				pNextPumpData.m_position[pPathIndex].Add(++pPumpIndex);
 			}
 			pNextPumpData.mPath.Add(pPathIndex);
 			return true;
@@ -556,11 +519,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -587,11 +546,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -618,11 +573,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -649,11 +600,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -677,11 +624,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -711,14 +654,10 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 							if (!tempFormerPump[j].m_position.ContainsKey(m_pathIndex))
 							{
 								tempFormerPump[j].mPath.Add(m_pathIndex);
-								Dictionary<int, List<int>> m_position = tempFormerPump[j].m_position;
-								int key = m_pathIndex;
-								var item = new List<int>();
 								// Gives each earlier pump its step on the new path, counting back
 								// from the current step. With 4 pumps and step 5, they get 1, 2, 3
 								// and 4 in route order.
-								item.Add(pPumpIndex - tempFormerPump.Count + j);
-								m_position.Add(key, item);
+								tempFormerPump[j].m_position.Add(m_pathIndex, new List<int> { pPumpIndex - tempFormerPump.Count + j });
 							}
 							else
 							{
@@ -753,11 +692,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -765,9 +700,9 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					}
 					pFormerPump.Add(pNextPumpData);
 					List<Pump> tempFormerPump = new List<Pump>();
-					for (int k = 0; k < pFormerPump.Count; k++)
+					for (int i = 0; i < pFormerPump.Count; i++)
 					{
-						tempFormerPump.Add(pFormerPump[k]);
+						tempFormerPump.Add(pFormerPump[i]);
 					}
 					if (pNextPumpData.m_visitedRotateState == 0)
 					{
@@ -778,20 +713,16 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (pNextPumpData.m_rotateVisitedCount == 0)
 					{
 						m_pathIndex++;
-						for (int l = tempFormerPump.Count - 1; l >= 0; l--)
+						for (int j = tempFormerPump.Count - 1; j >= 0; j--)
 						{
-							if (!tempFormerPump[l].m_position.ContainsKey(m_pathIndex))
+							if (!tempFormerPump[j].m_position.ContainsKey(m_pathIndex))
 							{
-								tempFormerPump[l].mPath.Add(m_pathIndex);
-								Dictionary<int, List<int>> m_position = tempFormerPump[l].m_position;
-								int key = m_pathIndex;
-								var item = new List<int>();
-								item.Add(pPumpIndex - tempFormerPump.Count + l);
-								m_position.Add(key, item);
+								tempFormerPump[j].mPath.Add(m_pathIndex);
+								tempFormerPump[j].m_position.Add(m_pathIndex, new List<int> { pPumpIndex - tempFormerPump.Count + j });
 							}
 							else
 							{
-								tempFormerPump[l].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + l);
+								tempFormerPump[j].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + j);
 							}
 						}
 						pPathIndex = m_pathIndex;
@@ -822,11 +753,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -834,9 +761,9 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					}
 					pFormerPump.Add(pNextPumpData);
 					List<Pump> tempFormerPump = new List<Pump>();
-					for (int m = 0; m < pFormerPump.Count; m++)
+					for (int i = 0; i < pFormerPump.Count; i++)
 					{
-						tempFormerPump.Add(pFormerPump[m]);
+						tempFormerPump.Add(pFormerPump[i]);
 					}
 					if (pNextPumpData.m_visitedRotateState == 0)
 					{
@@ -847,20 +774,16 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (pNextPumpData.m_rotateVisitedCount == 0)
 					{
 						m_pathIndex++;
-						for (int n = tempFormerPump.Count - 1; n >= 0; n--)
+						for (int j = tempFormerPump.Count - 1; j >= 0; j--)
 						{
-							if (!tempFormerPump[n].m_position.ContainsKey(m_pathIndex))
+							if (!tempFormerPump[j].m_position.ContainsKey(m_pathIndex))
 							{
-								tempFormerPump[n].mPath.Add(m_pathIndex);
-								Dictionary<int, List<int>> m_position = tempFormerPump[n].m_position;
-								int key = m_pathIndex;
-								var item = new List<int>();
-								item.Add(pPumpIndex - tempFormerPump.Count + n);
-								m_position.Add(key, item);
+								tempFormerPump[j].mPath.Add(m_pathIndex);
+								tempFormerPump[j].m_position.Add(m_pathIndex, new List<int> { pPumpIndex - tempFormerPump.Count + j });
 							}
 							else
 							{
-								tempFormerPump[n].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + n);
+								tempFormerPump[j].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + j);
 							}
 						}
 						pPathIndex = m_pathIndex;
@@ -891,11 +814,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (!pNextPumpData.m_position.ContainsKey(pPathIndex))
 					{
 						pNextPumpData.mPath.Add(pPathIndex);
-						Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-						int key = pPathIndex;
-						var item = new List<int>();
-						item.Add(pPumpIndex);
-						m_position.Add(key, item);
+						pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					}
 					else
 					{
@@ -903,9 +822,9 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					}
 					pFormerPump.Add(pNextPumpData);
 					List<Pump> tempFormerPump = new List<Pump>();
-					for (int num = 0; num < pFormerPump.Count; num++)
+					for (int i = 0; i < pFormerPump.Count; i++)
 					{
-						tempFormerPump.Add(pFormerPump[num]);
+						tempFormerPump.Add(pFormerPump[i]);
 					}
 					if (pNextPumpData.m_visitedRotateState == 0)
 					{
@@ -916,20 +835,16 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					if (pNextPumpData.m_rotateVisitedCount == 0)
 					{
 						m_pathIndex++;
-						for (int num2 = tempFormerPump.Count - 1; num2 >= 0; num2--)
+						for (int j = tempFormerPump.Count - 1; j >= 0; j--)
 						{
-							if (!tempFormerPump[num2].m_position.ContainsKey(m_pathIndex))
+							if (!tempFormerPump[j].m_position.ContainsKey(m_pathIndex))
 							{
-								tempFormerPump[num2].mPath.Add(m_pathIndex);
-								Dictionary<int, List<int>> m_position = tempFormerPump[num2].m_position;
-								int key = m_pathIndex;
-								var item = new List<int>();
-								item.Add(pPumpIndex - tempFormerPump.Count + num2);
-								m_position.Add(key, item);
+								tempFormerPump[j].mPath.Add(m_pathIndex);
+								tempFormerPump[j].m_position.Add(m_pathIndex, new List<int> { pPumpIndex - tempFormerPump.Count + j });
 							}
 							else
 							{
-								tempFormerPump[num2].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + num2);
+								tempFormerPump[j].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + j);
 							}
 						}
 						pPathIndex = m_pathIndex;
@@ -955,35 +870,27 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					}
 					pPumpIndex++;
 					pNextPumpData.mPath.Add(pPathIndex);
-					Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-					int key = pPathIndex;
-					var item = new List<int>();
-					item.Add(pPumpIndex);
-					m_position.Add(key, item);
+					pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					pFormerPump.Add(pNextPumpData);
 					List<Pump> tempFormerPump = new List<Pump>();
-					for (int num = 0; num < pFormerPump.Count; num++)
+					for (int i = 0; i < pFormerPump.Count; i++)
 					{
-						tempFormerPump.Add(pFormerPump[num]);
+						tempFormerPump.Add(pFormerPump[i]);
 					}
 					CheckNextPump(PumpDirType.Left, pPathIndex, pPumpIndex, pFormerPump, CheckIfPumpExist(pNextPumpData.row, pNextPumpData.column + 1), true);
 					// After the first outlet is explored, the shared route is copied onto a new
 					// path index so the second outlet counts from the same step.
 					m_pathIndex++;
-					for (int num = tempFormerPump.Count - 1; num >= 0; num--)
+					for (int i = tempFormerPump.Count - 1; i >= 0; i--)
 					{
-						if (!tempFormerPump[num].m_position.ContainsKey(m_pathIndex))
+						if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
 						{
-							tempFormerPump[num].mPath.Add(m_pathIndex);
-							m_position = tempFormerPump[num].m_position;
-							key = m_pathIndex;
-							item = new List<int>();
-							item.Add(pPumpIndex - tempFormerPump.Count + num);
-							m_position.Add(key, item);
+							tempFormerPump[i].mPath.Add(m_pathIndex);
+							tempFormerPump[i].m_position.Add(m_pathIndex, new List<int> { pPumpIndex - tempFormerPump.Count + i });
 						}
 						else
 						{
-							tempFormerPump[num].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + num);
+							tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
 						}
 					}
 					CheckNextPump(PumpDirType.Right, m_pathIndex, pPumpIndex, tempFormerPump, CheckIfPumpExist(pNextPumpData.row, pNextPumpData.column - 1), true);
@@ -997,33 +904,25 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 					}
 					pPumpIndex++;
 					pNextPumpData.mPath.Add(pPathIndex);
-					Dictionary<int, List<int>> m_position = pNextPumpData.m_position;
-					int key = pPathIndex;
-					var item = new List<int>();
-					item.Add(pPumpIndex);
-					m_position.Add(key, item);
+					pNextPumpData.m_position.Add(pPathIndex, new List<int> { pPumpIndex });
 					pFormerPump.Add(pNextPumpData);
 					List<Pump> tempFormerPump = new List<Pump>();
-					for (int num = 0; num < pFormerPump.Count; num++)
+					for (int i = 0; i < pFormerPump.Count; i++)
 					{
-						tempFormerPump.Add(pFormerPump[num]);
+						tempFormerPump.Add(pFormerPump[i]);
 					}
 					CheckNextPump(PumpDirType.Top, pPathIndex, pPumpIndex, pFormerPump, CheckIfPumpExist(pNextPumpData.row + 1, pNextPumpData.column), true);
 					m_pathIndex++;
-					for (int num = tempFormerPump.Count - 1; num >= 0; num--)
+					for (int i = tempFormerPump.Count - 1; i >= 0; i--)
 					{
-						if (!tempFormerPump[num].m_position.ContainsKey(m_pathIndex))
+						if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
 						{
-							tempFormerPump[num].mPath.Add(m_pathIndex);
-							m_position = tempFormerPump[num].m_position;
-							key = m_pathIndex;
-							item = new List<int>();
-							item.Add(pPumpIndex - tempFormerPump.Count + num);
-							m_position.Add(key, item);
+							tempFormerPump[i].mPath.Add(m_pathIndex);
+							tempFormerPump[i].m_position.Add(m_pathIndex, new List<int> { pPumpIndex - tempFormerPump.Count + i });
 						}
 						else
 						{
-							tempFormerPump[num].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + num);
+							tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
 						}
 					}
 					CheckNextPump(PumpDirType.Bottom, m_pathIndex, pPumpIndex, tempFormerPump, CheckIfPumpExist(pNextPumpData.row - 1, pNextPumpData.column), true);
@@ -1050,7 +949,7 @@ public class AutoRunManager : Singleton<AutoRunManager>, IManagerHandler
 
 	public void FindView()
 	{
-		m_PumpPanel = base.transform.Find("PumpPanel");
+		m_PumpPanel = transform.Find("PumpPanel");
 	}
 
 	public void AddEventListener()
