@@ -207,13 +207,13 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
             return;
         }
 
-        int pr;
-        if (int.TryParse(temp[0], out pr))
+        int prefab;
+        if (int.TryParse(temp[0], out prefab))
         {
-            if (pr != -1)
+            if (prefab != -1)
             {
                 // The prefab number is 1-based, so entry 1 uses m_PumpPrefabs[0].
-                GameObject go = (GameObject)Instantiate(m_PumpPrefabs[pr - 1], Vector3.zero, Quaternion.identity);
+                GameObject go = Instantiate(m_PumpPrefabs[prefab - 1], Vector3.zero, Quaternion.identity);
                 go.transform.SetParent(m_PumpPanel);
                 go.transform.localScale = Vector3.one;
                 for (int j = 0; j < go.transform.childCount; j++)
@@ -233,24 +233,24 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
 
                 m_PumpPrefabList.Add(go);
 
-                Pump ddd = go.GetComponent<Pump>();
-                if (ddd != null)
+                Pump pump = go.GetComponent<Pump>();
+                if (pump != null)
                 {
-                    int pf;
-                    if (int.TryParse(temp[2], out pf))
+                    int rotation;
+                    if (int.TryParse(temp[2], out rotation))
                     {
-                        ddd.m_currRotateState = pf - 1;
+                        pump.m_currRotateState = rotation - 1;
                     }
-                    ddd.row = row;
-                    ddd.column = column;
+                    pump.row = row;
+                    pump.column = column;
 
-                    ddd.Go();
+                    pump.Go();
 
                     // Every pump starts as chosen. FindPathPipes later clears the flag on pumps
                     // off the target path.
-                    ddd.m_isChose = true;
+                    pump.m_isChose = true;
 
-                    Singleton<WPProxy>.Instance.AddPumpData(ddd, row, column);
+                    Singleton<WPProxy>.Instance.AddPumpData(pump, row, column);
                 }
             }
         }
@@ -415,7 +415,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
 
         // The remove button is enabled only when some pump is off the chosen path, since
         // FindPathPipes marks those as not chosen.
-        bool mm = false;
+        bool hasUnusedPump = false;
         for (int i = 0; i < m_PumpData.Length; i++)
         {
             for (int j = 0; j < m_PumpData[i].Length; j++)
@@ -424,7 +424,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                 {
                     if (!m_PumpData[i][j].m_isChose)
                     {
-                        mm = true;
+                        hasUnusedPump = true;
                         // This break leaves only the inner loop. The outer loop keeps going, but
                         // the result is already decided.
                         break;
@@ -432,7 +432,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                 }
             }
         }
-        if (mm)
+        if (hasUnusedPump)
         {
             Singleton<BattleUIPanelManager>.Instance.m_removeNoUse.image.color = Color.white;
             Singleton<BattleUIPanelManager>.Instance.m_removeNoUse.enabled = true;
@@ -504,7 +504,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
             return;
         }
 
-        int temp = -1;
+        int shortestLength = -1;
         bool isFirst = true;
         int pathid = -1;
         foreach (var pair in m_endPump.m_position)
@@ -519,7 +519,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                         {
                             // Each length is taken from the first recorded step on each pump for
                             // that path.
-                            temp = pair.Value[0] - m_startPump.m_position[pair.Key][0];
+                            shortestLength = pair.Value[0] - m_startPump.m_position[pair.Key][0];
                             pathid = pair.Key;
                             isFirst = false;
                         }
@@ -534,9 +534,9 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     {
                         if (m_startPump.m_position[pair.Key].Count != 0)
                         {
-                            if (pair.Value[0] - m_startPump.m_position[pair.Key][0] < temp)
+                            if (pair.Value[0] - m_startPump.m_position[pair.Key][0] < shortestLength)
                             {
-                                temp = pair.Value[0] - m_startPump.m_position[pair.Key][0];
+                                shortestLength = pair.Value[0] - m_startPump.m_position[pair.Key][0];
                                 pathid = pair.Key;
                             }
                         }
@@ -596,24 +596,24 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
             return;
         }
 
-        List<Pump> wwpd = new List<Pump>();
+        List<Pump> orderedPumps = new List<Pump>();
         // Collects pumps in step order. A pump holding two steps on the path, such as a crossing
         // double pipe, is added once for each step.
         for (int m = m_startCompareIndex; m <= m_endCompareIndex; m++)
         {
             for (int n = 0; n < m_WinPumpData.Count; n++)
             {
-                List<int> cfm = m_WinPumpData[n].m_position[pPathIndex];
-                for (int p = 0; p < cfm.Count; p++)
+                List<int> steps = m_WinPumpData[n].m_position[pPathIndex];
+                for (int p = 0; p < steps.Count; p++)
                 {
-                    if (m == cfm[p])
+                    if (m == steps[p])
                     {
-                        wwpd.Add(m_WinPumpData[n]);
+                        orderedPumps.Add(m_WinPumpData[n]);
                     }
                 }
             }
         }
-        m_WinPumpData = wwpd;
+        m_WinPumpData = orderedPumps;
 
         Singleton<WPProxy>.Instance.SetTargetWinPumpData(m_WinPumpData);
 
@@ -668,10 +668,10 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
     /// </summary>
     public float GetMyScorePersent()
     {
-        int tt = m_standareClicks + 3 * m_winPumpsCount - m_totalClicks;
-        tt = tt < 1 ? 1 : tt;
-        float cp = (float)tt / (float)(3 * m_winPumpsCount);
-        return cp > 1 ? 1 : cp;
+        int points = m_standareClicks + 3 * m_winPumpsCount - m_totalClicks;
+        points = points < 1 ? 1 : points;
+        float score = (float)points / (3 * m_winPumpsCount);
+        return score > 1 ? 1 : score;
     }
 
     /// <summary>
@@ -1022,31 +1022,31 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
     /// route it finds with a path id in mPath and m_position. With isAI false it follows the
     /// player's current rotations once and fills m_PlayerWinSetData.
     /// </summary>
-    private bool StartCheckWin(Pump m_startPump, bool isAI = true, bool isPlayFlow = true)
+    private bool StartCheckWin(Pump pStartPump, bool isAI = true, bool isPlayFlow = true)
     {
         if (isAI)
         {
             // Seeds path 1 with the start pump at step 1. Later pumps on the route number on from
             // there.
-            m_startPump.mPath.Add(1);
-            m_startPump.m_position.Add(1, new List<int>() { 1 });
+            pStartPump.mPath.Add(1);
+            pStartPump.m_position.Add(1, new List<int>() { 1 });
         }
         // Only the first open side of the start pump is used, so a start pump is expected to have
         // exactly one outlet.
-        switch (m_startPump.m_dirType[0])
+        switch (pStartPump.m_dirType[0])
         {
             case PumpDirType.Top:
-                m_PlayerWinSetData.Add(m_startPump);
-                return CheckNextPump(PumpDirType.Bottom, 1, 1, new List<Pump> { m_startPump }, CheckIfPumpExist(m_startPump.row - 1, m_startPump.column), isAI, isPlayFlow);
+                m_PlayerWinSetData.Add(pStartPump);
+                return CheckNextPump(PumpDirType.Bottom, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row - 1, pStartPump.column), isAI, isPlayFlow);
             case PumpDirType.Right:
-                m_PlayerWinSetData.Add(m_startPump);
-                return CheckNextPump(PumpDirType.Left, 1, 1, new List<Pump> { m_startPump }, CheckIfPumpExist(m_startPump.row, m_startPump.column + 1), isAI, isPlayFlow);
+                m_PlayerWinSetData.Add(pStartPump);
+                return CheckNextPump(PumpDirType.Left, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row, pStartPump.column + 1), isAI, isPlayFlow);
             case PumpDirType.Bottom:
-                m_PlayerWinSetData.Add(m_startPump);
-                return CheckNextPump(PumpDirType.Top, 1, 1, new List<Pump> { m_startPump }, CheckIfPumpExist(m_startPump.row + 1, m_startPump.column), isAI, isPlayFlow);
+                m_PlayerWinSetData.Add(pStartPump);
+                return CheckNextPump(PumpDirType.Top, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row + 1, pStartPump.column), isAI, isPlayFlow);
             case PumpDirType.Left:
-                m_PlayerWinSetData.Add(m_startPump);
-                return CheckNextPump(PumpDirType.Right, 1, 1, new List<Pump> { m_startPump }, CheckIfPumpExist(m_startPump.row, m_startPump.column - 1), isAI, isPlayFlow);
+                m_PlayerWinSetData.Add(pStartPump);
+                return CheckNextPump(PumpDirType.Right, 1, 1, new List<Pump> { pStartPump }, CheckIfPumpExist(pStartPump.row, pStartPump.column - 1), isAI, isPlayFlow);
         }
         return false;
     }
@@ -1342,10 +1342,10 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     // The prefix is copied before the first turn is explored, because that
                     // recursion keeps appending to pFormerPump. The second turn has to start from
                     // the route as it was at this pump.
-                    List<Pump> dbgf = new List<Pump>();
+                    List<Pump> tempFormerPump = new List<Pump>();
                     for (int i = 0; i < pFormerPump.Count; i++)
                     {
-                        dbgf.Add(pFormerPump[i]);
+                        tempFormerPump.Add(pFormerPump[i]);
                     }
                     // m_visitedRotateState 0 means the first way of turning here is still open.
                     // m_rotateVisitedCount counts how many of those explorations are running
@@ -1362,23 +1362,23 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     if (pNextPumpData.m_rotateVisitedCount == 0)
                     {
                         m_pathIndex++;
-                        for (int i = dbgf.Count - 1; i >= 0; i--)
+                        for (int i = tempFormerPump.Count - 1; i >= 0; i--)
                         {
-                            if (!dbgf[i].m_position.ContainsKey(m_pathIndex))
+                            if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
                             {
-                                dbgf[i].mPath.Add(m_pathIndex);
+                                tempFormerPump[i].mPath.Add(m_pathIndex);
                                 // Re-numbers the prefix under the new id, ending one step before
                                 // pPumpIndex. For example, 3 pumps with pPumpIndex 5 get steps 2,
                                 // 3 and 4.
-                                dbgf[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - dbgf.Count + i });
+                                tempFormerPump[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - tempFormerPump.Count + i });
                             }
                             else
                             {
-                                dbgf[i].m_position[m_pathIndex].Add(pPumpIndex - dbgf.Count + i);
+                                tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
                             }
                         }
                         pPathIndex = m_pathIndex;
-                        pFormerPump = dbgf;
+                        pFormerPump = tempFormerPump;
                         pNextPumpData.m_visitedRotateState = 1;
                     }
                     if (pNextPumpData.m_visitedRotateState == 1)
@@ -1423,10 +1423,10 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                         pNextPumpData.m_position[pPathIndex].Add(pPumpIndex);
                     }
                     pFormerPump.Add(pNextPumpData);
-                    List<Pump> dbgf = new List<Pump>();
+                    List<Pump> tempFormerPump = new List<Pump>();
                     for (int i = 0; i < pFormerPump.Count; i++)
                     {
-                        dbgf.Add(pFormerPump[i]);
+                        tempFormerPump.Add(pFormerPump[i]);
                     }
                     if (pNextPumpData.m_visitedRotateState == 0)
                     {
@@ -1437,20 +1437,20 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     if (pNextPumpData.m_rotateVisitedCount == 0)
                     {
                         m_pathIndex++;
-                        for (int i = dbgf.Count - 1; i >= 0; i--)
+                        for (int i = tempFormerPump.Count - 1; i >= 0; i--)
                         {
-                            if (!dbgf[i].m_position.ContainsKey(m_pathIndex))
+                            if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
                             {
-                                dbgf[i].mPath.Add(m_pathIndex);
-                                dbgf[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - dbgf.Count + i });
+                                tempFormerPump[i].mPath.Add(m_pathIndex);
+                                tempFormerPump[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - tempFormerPump.Count + i });
                             }
                             else
                             {
-                                dbgf[i].m_position[m_pathIndex].Add(pPumpIndex - dbgf.Count + i);
+                                tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
                             }
                         }
                         pPathIndex = m_pathIndex;
-                        pFormerPump = dbgf;
+                        pFormerPump = tempFormerPump;
                         pNextPumpData.m_visitedRotateState = 1;
                     }
                     if (pNextPumpData.m_visitedRotateState == 1)
@@ -1491,10 +1491,10 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                         pNextPumpData.m_position[pPathIndex].Add(pPumpIndex);
                     }
                     pFormerPump.Add(pNextPumpData);
-                    List<Pump> dbgf = new List<Pump>();
+                    List<Pump> tempFormerPump = new List<Pump>();
                     for (int i = 0; i < pFormerPump.Count; i++)
                     {
-                        dbgf.Add(pFormerPump[i]);
+                        tempFormerPump.Add(pFormerPump[i]);
                     }
                     if (pNextPumpData.m_visitedRotateState == 0)
                     {
@@ -1505,20 +1505,20 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     if (pNextPumpData.m_rotateVisitedCount == 0)
                     {
                         m_pathIndex++;
-                        for (int i = dbgf.Count - 1; i >= 0; i--)
+                        for (int i = tempFormerPump.Count - 1; i >= 0; i--)
                         {
-                            if (!dbgf[i].m_position.ContainsKey(m_pathIndex))
+                            if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
                             {
-                                dbgf[i].mPath.Add(m_pathIndex);
-                                dbgf[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - dbgf.Count + i });
+                                tempFormerPump[i].mPath.Add(m_pathIndex);
+                                tempFormerPump[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - tempFormerPump.Count + i });
                             }
                             else
                             {
-                                dbgf[i].m_position[m_pathIndex].Add(pPumpIndex - dbgf.Count + i);
+                                tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
                             }
                         }
                         pPathIndex = m_pathIndex;
-                        pFormerPump = dbgf;
+                        pFormerPump = tempFormerPump;
                         pNextPumpData.m_visitedRotateState = 1;
                     }
                     if (pNextPumpData.m_visitedRotateState == 1)
@@ -1559,10 +1559,10 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                         pNextPumpData.m_position[pPathIndex].Add(pPumpIndex);
                     }
                     pFormerPump.Add(pNextPumpData);
-                    List<Pump> dbgf = new List<Pump>();
+                    List<Pump> tempFormerPump = new List<Pump>();
                     for (int i = 0; i < pFormerPump.Count; i++)
                     {
-                        dbgf.Add(pFormerPump[i]);
+                        tempFormerPump.Add(pFormerPump[i]);
                     }
                     if (pNextPumpData.m_visitedRotateState == 0)
                     {
@@ -1573,20 +1573,20 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     if (pNextPumpData.m_rotateVisitedCount == 0)
                     {
                         m_pathIndex++;
-                        for (int i = dbgf.Count - 1; i >= 0; i--)
+                        for (int i = tempFormerPump.Count - 1; i >= 0; i--)
                         {
-                            if (!dbgf[i].m_position.ContainsKey(m_pathIndex))
+                            if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
                             {
-                                dbgf[i].mPath.Add(m_pathIndex);
-                                dbgf[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - dbgf.Count + i });
+                                tempFormerPump[i].mPath.Add(m_pathIndex);
+                                tempFormerPump[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - tempFormerPump.Count + i });
                             }
                             else
                             {
-                                dbgf[i].m_position[m_pathIndex].Add(pPumpIndex - dbgf.Count + i);
+                                tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
                             }
                         }
                         pPathIndex = m_pathIndex;
-                        pFormerPump = dbgf;
+                        pFormerPump = tempFormerPump;
                         pNextPumpData.m_visitedRotateState = 1;
                     }
                     if (pNextPumpData.m_visitedRotateState == 1)
@@ -1616,28 +1616,28 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     pNextPumpData.mPath.Add(pPathIndex);
                     pNextPumpData.m_position.Add(pPathIndex, new List<int>() { pPumpIndex });
                     pFormerPump.Add(pNextPumpData);
-                    List<Pump> dbgf = new List<Pump>();
+                    List<Pump> tempFormerPump = new List<Pump>();
                     for (int i = 0; i < pFormerPump.Count; i++)
                     {
-                        dbgf.Add(pFormerPump[i]);
+                        tempFormerPump.Add(pFormerPump[i]);
                     }
                     CheckNextPump(PumpDirType.Left, pPathIndex, pPumpIndex, pFormerPump, CheckIfPumpExist(pNextPumpData.row, pNextPumpData.column + 1));
                     // m_pathIndex is shared across the whole search, so every branch gets an id
                     // that no other path uses. It is reset to 1 only in IsGameWin.
                     m_pathIndex++;
-                    for (int i = dbgf.Count - 1; i >= 0; i--)
+                    for (int i = tempFormerPump.Count - 1; i >= 0; i--)
                     {
-                        if (!dbgf[i].m_position.ContainsKey(m_pathIndex))
+                        if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
                         {
-                            dbgf[i].mPath.Add(m_pathIndex);
-                            dbgf[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - dbgf.Count + i });
+                            tempFormerPump[i].mPath.Add(m_pathIndex);
+                            tempFormerPump[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - tempFormerPump.Count + i });
                         }
                         else
                         {
-                            dbgf[i].m_position[m_pathIndex].Add(pPumpIndex - dbgf.Count + i);
+                            tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
                         }
                     }
-                    CheckNextPump(PumpDirType.Right, m_pathIndex, pPumpIndex, dbgf, CheckIfPumpExist(pNextPumpData.row, pNextPumpData.column - 1));
+                    CheckNextPump(PumpDirType.Right, m_pathIndex, pPumpIndex, tempFormerPump, CheckIfPumpExist(pNextPumpData.row, pNextPumpData.column - 1));
                 }
                 else if (pExDirType == PumpDirType.Right || pExDirType == PumpDirType.Left)
                 {
@@ -1649,26 +1649,26 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
                     pNextPumpData.mPath.Add(pPathIndex);
                     pNextPumpData.m_position.Add(pPathIndex, new List<int>() { pPumpIndex });
                     pFormerPump.Add(pNextPumpData);
-                    List<Pump> dbgf = new List<Pump>();
+                    List<Pump> tempFormerPump = new List<Pump>();
                     for (int i = 0; i < pFormerPump.Count; i++)
                     {
-                        dbgf.Add(pFormerPump[i]);
+                        tempFormerPump.Add(pFormerPump[i]);
                     }
                     CheckNextPump(PumpDirType.Top, pPathIndex, pPumpIndex, pFormerPump, CheckIfPumpExist(pNextPumpData.row + 1, pNextPumpData.column));
                     m_pathIndex++;
-                    for (int i = dbgf.Count - 1; i >= 0; i--)
+                    for (int i = tempFormerPump.Count - 1; i >= 0; i--)
                     {
-                        if (!dbgf[i].m_position.ContainsKey(m_pathIndex))
+                        if (!tempFormerPump[i].m_position.ContainsKey(m_pathIndex))
                         {
-                            dbgf[i].mPath.Add(m_pathIndex);
-                            dbgf[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - dbgf.Count + i });
+                            tempFormerPump[i].mPath.Add(m_pathIndex);
+                            tempFormerPump[i].m_position.Add(m_pathIndex, new List<int>() { pPumpIndex - tempFormerPump.Count + i });
                         }
                         else
                         {
-                            dbgf[i].m_position[m_pathIndex].Add(pPumpIndex - dbgf.Count + i);
+                            tempFormerPump[i].m_position[m_pathIndex].Add(pPumpIndex - tempFormerPump.Count + i);
                         }
                     }
-                    CheckNextPump(PumpDirType.Bottom, m_pathIndex, pPumpIndex, dbgf, CheckIfPumpExist(pNextPumpData.row - 1, pNextPumpData.column));
+                    CheckNextPump(PumpDirType.Bottom, m_pathIndex, pPumpIndex, tempFormerPump, CheckIfPumpExist(pNextPumpData.row - 1, pNextPumpData.column));
                 }
                 break;
         }
