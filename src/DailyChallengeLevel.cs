@@ -6,5 +6,5 @@ public partial class DailyChallengeLevel
     /// <summary>
     /// Static, so shared program-wide; indexed by level, then file, then row and value.
     /// </summary>
-    public static List<List<string[][]>> test1 = new List<List<string[][]>>();
+    public static List<List<string[][]>> levels = new List<List<string[][]>>();
 }

@@ -7,5 +7,5 @@ public partial class DataFromExcelReal
     /// <summary>
     /// Shared static list, null until assigned; check before reading sheets.
     /// </summary>
-    public static List<string[][]> test1;
+    public static List<string[][]> levels;
 }

@@ -8,9 +8,9 @@ public partial class DataFromExcelReal
     /// </summary>
     static DataFromExcelReal()
     {
-        test1 = new List<string[][]>()
+        levels = new List<string[][]>()
         {
-            DataFromExcel.test1[0],
+            DataFromExcel.levels[0],
             // 2
             new string[][] {
                 new string[]{"7", "7", "7", "7", "7", "7"},

@@ -60,14 +60,14 @@ public class DataSelfGenerate : Singleton<DataSelfGenerate>
     }
 
     /// <summary>
-    /// Fills DailyChallengeLevel.test1 so that [tier - 1][day - 1] is that tier's board for each
+    /// Fills DailyChallengeLevel.levels so that [tier - 1][day - 1] is that tier's board for each
     /// login day so far; the tier's boards repeat once they are used up.
     /// </summary>
     public void GetDailyResultsData()
     {
         List<string[][]>[] tiers = { DailyChallengeLevel.level1, DailyChallengeLevel.level2, DailyChallengeLevel.level3, DailyChallengeLevel.level4, DailyChallengeLevel.level5 };
         int days = Singleton<MyGameManager>.Instance._loginDays;
-        DailyChallengeLevel.test1.Clear();
+        DailyChallengeLevel.levels.Clear();
         for (int i = 0; i < tiers.Length; i++)
         {
             List<string[][]> pDays = new List<string[][]>();
@@ -75,7 +75,7 @@ public class DataSelfGenerate : Singleton<DataSelfGenerate>
             {
                 pDays.Add(tiers[i][d % tiers[i].Count]);
             }
-            DailyChallengeLevel.test1.Add(pDays);
+            DailyChallengeLevel.levels.Add(pDays);
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Level select: one item per level of DataFromExcelReal.test1, with the stars saved under
+/// Level select: one item per level of DataFromExcelReal.levels, with the stars saved under
 /// "FixedLevel" + level. A level is open when it is the first, or when "ReadyLevel" + level or
 /// "FixedLevel" + level is saved.
 /// </summary>
@@ -76,7 +76,7 @@ public class FixedLevelPanelManager : Singleton<FixedLevelPanelManager>, IManage
     public void FindView()
     {
         m_scrollView = transform.Find("Scroll View/Viewport/Content");
-        for (int i = 0; i < DataFromExcelReal.test1.Count; i++)
+        for (int i = 0; i < DataFromExcelReal.levels.Count; i++)
         {
             GameObject pItem = Instantiate<GameObject>(m_levelItemPrefab, Vector3.zero, Quaternion.identity);
             pItem.transform.SetParent(m_scrollView);

@@ -138,7 +138,7 @@ public class ScoreUIPanelManager : Singleton<ScoreUIPanelManager>, IManagerHandl
             {
                 // Past the last table level the counter is rolled back and the close action runs
                 // instead.
-                if (++Singleton<WaterPumpGamePanelManager>.Instance.m_CurrLevel <= DataFromExcelReal.test1.Count)
+                if (++Singleton<WaterPumpGamePanelManager>.Instance.m_CurrLevel <= DataFromExcelReal.levels.Count)
                     Singleton<WaterPumpGamePanelManager>.Instance.LoadLevel(Singleton<WaterPumpGamePanelManager>.Instance.m_CurrLevel);
                 else
                 {

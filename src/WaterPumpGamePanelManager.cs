@@ -89,7 +89,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
         _oneTimeBattleTime = 0;
         Singleton<TimerManager>.Instance.StartTimer("OneTimeBattleTimer");
 
-        if (level < 1 || level > DataFromExcelReal.test1.Count)
+        if (level < 1 || level > DataFromExcelReal.levels.Count)
         {
             return;
         }
@@ -105,7 +105,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
 
         // The last row of a level holds no pumps. A "-1" in its first cell selects the 4 x 6
         // layout with larger cells, and the grid loop below skips that row.
-        Singleton<WPProxy>.Instance.m_isSheet4X6 = DataFromExcelReal.test1[level - 1][DataFromExcelReal.test1[level - 1].Length - 1][0] == "-1";
+        Singleton<WPProxy>.Instance.m_isSheet4X6 = DataFromExcelReal.levels[level - 1][DataFromExcelReal.levels[level - 1].Length - 1][0] == "-1";
         Singleton<BattleUIPanelManager>.Instance.SetBg();
         GridLayoutGroup glg = m_PumpPanel.GetComponent<GridLayoutGroup>();
         if (Singleton<WPProxy>.Instance.m_isSheet4X6)
@@ -120,11 +120,11 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
         }
 
         // Length - 1 skips the layout row.
-        for (int i = 0; i < DataFromExcelReal.test1[level - 1].Length - 1; i++)
+        for (int i = 0; i < DataFromExcelReal.levels[level - 1].Length - 1; i++)
         {
-            for (int j = 0; j < DataFromExcelReal.test1[level - 1][i].Length; j++)
+            for (int j = 0; j < DataFromExcelReal.levels[level - 1][i].Length; j++)
             {
-                CheckPumpState(DataFromExcelReal.test1[level - 1][i][j], i, j);
+                CheckPumpState(DataFromExcelReal.levels[level - 1][i][j], i, j);
             }
         }
 
@@ -145,7 +145,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
 
     /// <summary>
     /// Daily generated levels always use the 6-column layout. pLevel and pDay are 1-based indices
-    /// into DailyChallengeLevel.test1.
+    /// into DailyChallengeLevel.levels.
     /// </summary>
     public void SelfGenLoadLevel(int pLevel, int pDay)
     {
@@ -163,7 +163,7 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
         }
         m_PumpPrefabList.Clear();
 
-        // Fetched before reading DailyChallengeLevel.test1, which the loops below index by level
+        // Fetched before reading DailyChallengeLevel.levels, which the loops below index by level
         // and day.
         Singleton<DataSelfGenerate>.Instance.GetDailyResultsData();
 
@@ -173,11 +173,11 @@ public class WaterPumpGamePanelManager : Singleton<WaterPumpGamePanelManager>, I
         glg.constraintCount = 6;
         glg.cellSize = new Vector2(140, 140);
 
-        for (int i = 0; i < DailyChallengeLevel.test1[pLevel-1][pDay-1].Length; i++)
+        for (int i = 0; i < DailyChallengeLevel.levels[pLevel-1][pDay-1].Length; i++)
         {
-            for (int j = 0; j < DailyChallengeLevel.test1[pLevel-1][pDay-1][i].Length; j++)
+            for (int j = 0; j < DailyChallengeLevel.levels[pLevel-1][pDay-1][i].Length; j++)
             {
-                CheckPumpState(DailyChallengeLevel.test1[pLevel-1][pDay-1][i][j], i, j);
+                CheckPumpState(DailyChallengeLevel.levels[pLevel-1][pDay-1][i][j], i, j);
             }
         }
 

@@ -80,7 +80,7 @@ public class RuleTests : GameTest
     {
         Start("HowManyFixedLevel=30");
         Play(1);
-        for (int level = 1; level <= DataFromExcelReal.test1.Count; level++)
+        for (int level = 1; level <= DataFromExcelReal.levels.Count; level++)
         {
             Board.LoadLevel(level);
             Run("wait 1.5");
@@ -92,8 +92,8 @@ public class RuleTests : GameTest
             }
             Assert.True(Board.CheckIfPlayerWin(false), "level " + level);
         }
-        Assert.Equal(25, DataFromExcelReal.test1.Count);
-        Assert.Equal(DataFromExcel.test1[0], DataFromExcelReal.test1[0]);
+        Assert.Equal(25, DataFromExcelReal.levels.Count);
+        Assert.Equal(DataFromExcel.levels[0], DataFromExcelReal.levels[0]);
     }
 
     [Fact]
@@ -107,7 +107,7 @@ public class RuleTests : GameTest
             { PumpType.DoubleCurve, new[] { "LeftAndBottom TopAndRight", "TopAndLeft BottomAndRight" } },
         };
         Start("HowManyFixedLevel=30");
-        int level = DataFromExcelReal.test1.FindIndex(l => l.SelectMany(r => r).Any(c => c.StartsWith("2,")) && l.SelectMany(r => r).Any(c => c.StartsWith("4,"))) + 1;
+        int level = DataFromExcelReal.levels.FindIndex(l => l.SelectMany(r => r).Any(c => c.StartsWith("2,")) && l.SelectMany(r => r).Any(c => c.StartsWith("4,"))) + 1;
         Play(1);
         Board.LoadLevel(level);
         Run("wait 1.5");
