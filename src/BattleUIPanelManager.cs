@@ -29,7 +29,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
     public int m_start4TipsIndex = 1;
 
 
-    private int m_lengt4Tis;
+    private int m_length4Tips;
     private int m_currLength4Tips;
 
     public bool _isNowLightning;
@@ -480,7 +480,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
             }
 
 
-            m_lengt4Tis = 0;
+            m_length4Tips = 0;
 
             System.Collections.Generic.List<WaterPump.Pump> pumps = Singleton<WPProxy>.Instance.GetTargetPumpData();
             if (pumps == null || pumps.Count == 0)
@@ -494,10 +494,10 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
             // Stops one short of the end so that pumps[m_start4TipsIndex + 1] below stays in
             // range. A null pump ends the batch early. m_start4TipsIndex is kept between clicks,
             // so each paid hint continues from where the last one stopped.
-            while (m_start4TipsIndex <= pumps.Count - 2 && m_lengt4Tis < m_currLength4Tips && pumps[m_start4TipsIndex] != null)
+            while (m_start4TipsIndex <= pumps.Count - 2 && m_length4Tips < m_currLength4Tips && pumps[m_start4TipsIndex] != null)
             {
                     Debug.Log("=====================得到的m_start4TipsIndex：" + m_start4TipsIndex + ";" +
-                        "m_lengt4Tis" + m_lengt4Tis);
+                        "m_length4Tips" + m_length4Tips);
 
                 // Start and end pumps are skipped but still advance the index. They do not count
                 // toward the batch length.
@@ -508,7 +508,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
                     // Once one pipe is lit, the following pipes are lit without that check. Index
                     // - 1 is in range only while m_start4TipsIndex starts at 1 or more.
                     if ((Singleton<WaterPumpGamePanelManager>.Instance.ComparePipe(pumps[m_start4TipsIndex - 1], pumps[m_start4TipsIndex],
-                    pumps[m_start4TipsIndex + 1]) && m_lengt4Tis == 0) || m_lengt4Tis != 0)
+                    pumps[m_start4TipsIndex + 1]) && m_length4Tips == 0) || m_length4Tips != 0)
                     {
 
                         // Only the first Electric effect on a pipe plays. It gets every Lightning
@@ -532,7 +532,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
                             }
                         }
 
-                        ++m_lengt4Tis;
+                        ++m_length4Tips;
                     }
                 }
 
@@ -542,7 +542,7 @@ public class BattleUIPanelManager : Singleton<BattleUIPanelManager>, IManagerHan
 
             if (!_isNowNewBieGuide)
             {
-                // The charge depends on the planned batch length, not on m_lengt4Tis. A click is
+                // The charge depends on the planned batch length, not on m_length4Tips. A click is
                 // charged 25 coins even if nothing was lit, as long as m_currLength4Tips is not 0.
                 if (m_currLength4Tips != 0)
                 {

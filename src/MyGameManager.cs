@@ -418,7 +418,7 @@ public class MyGameManager : Singleton<MyGameManager>, IManagerHandler {
 			}
 			if (move2LstSibling != null) {
 				if(move2LstSibling [i] != PushStackType.ChangeShowNoEffChangeStack &&move2LstSibling[i] != PushStackType.ChangeSSNoInit && move2LstSibling[i] != PushStackType.NeitherChangeAndNoEff && pTrans [i].name == "WaterPumpGamePanel"){//停留时水泵要保持初始位置
-					noAimPanel.Add(pTrans [i]);
+					noAnimPanel.Add(pTrans [i]);
 					// The pump panel is moved far off screen. SetNoAnimPanelBack2Place returns it
 					// to zero. Entries are added each time and never removed.
 					pTrans [i].localPosition = new Vector3(10000,10000,0);
@@ -449,10 +449,10 @@ public class MyGameManager : Singleton<MyGameManager>, IManagerHandler {
 	/// <summary>
 	/// 设置无动画的面板后移
 	/// </summary>
-	private List<Transform>noAimPanel = new List<Transform>();
+	private List<Transform>noAnimPanel = new List<Transform>();
 	public void SetNoAnimPanelBack2Place(){
-		for (int i = 0; i < noAimPanel.Count; i++) {
-			noAimPanel [i].localPosition = Vector3.zero;		
+		for (int i = 0; i < noAnimPanel.Count; i++) {
+			noAnimPanel [i].localPosition = Vector3.zero;		
 		}
 	}
 	/// <summary>

@@ -16,9 +16,9 @@ public class SelfGenUIManager : Singleton<SelfGenUIManager>
     bool m_hasChangeLv = false;
 
     private static int m_start4TipsIndex = 0;
-    private static int m_lengt4Tis = 0;
+    private static int m_length4Tips = 0;
     private static int m_currLength4Tips;
-    private static bool m_4TipIsReserse = false;
+    private static bool m_4TipIsReverse = false;
     // Start is called before the first frame update
     void Start()
     {
@@ -33,7 +33,7 @@ public class SelfGenUIManager : Singleton<SelfGenUIManager>
             m_hasChangeLv = false;
             // Resetting here makes hints for a new level start again from the first target.
             m_start4TipsIndex = 0;
-            m_4TipIsReserse = false;
+            m_4TipIsReverse = false;
         });
         m_selfBack.onClick.AddListener(()=> 
         {
@@ -56,11 +56,11 @@ public class SelfGenUIManager : Singleton<SelfGenUIManager>
         });
         m_self4PipesTips.onClick.AddListener(() =>
         {
-            m_lengt4Tis = 0;
+            m_length4Tips = 0;
             List<WaterPump.Pump> list = WPProxy.Instance.GetTargetPumpData();
-            if (m_4TipIsReserse == false)
+            if (m_4TipIsReverse == false)
             {
-                m_4TipIsReserse = true;
+                m_4TipIsReverse = true;
                 list.Reverse();
             }
             if (list.Count == 0)
@@ -70,14 +70,14 @@ public class SelfGenUIManager : Singleton<SelfGenUIManager>
             // 8, 1/4 is 0, so the remainder 1%4 gives a group of 1.
             m_currLength4Tips = (list.Count - 1 - m_start4TipsIndex) / 4 == 0 ? (list.Count - 1 - m_start4TipsIndex) % 4 : 4;
             // The loop stops before the last entry of the list, the faucet once it is reversed.
-            while(m_start4TipsIndex < list.Count - 1 && m_lengt4Tis < m_currLength4Tips)
+            while(m_start4TipsIndex < list.Count - 1 && m_length4Tips < m_currLength4Tips)
             {
                 // 根据是四个一组，可能有重复的不需要的提示
                
                 list[m_start4TipsIndex].Move2CurrRotateState();
 
                 m_start4TipsIndex++;
-                m_lengt4Tis++;
+                m_length4Tips++;
             }
         });
     }
