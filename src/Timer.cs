@@ -6,7 +6,7 @@ using UnityEngine;
 public class Timer
 {
 
-    bool b_Tricking;
+    bool b_Ticking;
     float f_CurTime;
   
     public Timer()
@@ -16,12 +16,12 @@ public class Timer
 
     public void Init()
     {
-        b_Tricking = true;
+        b_Ticking = true;
         f_CurTime = 0;
     }
     public void Update()
     {
-        if (b_Tricking)
+        if (b_Ticking)
         {
             f_CurTime += Time.deltaTime;
           
@@ -34,17 +34,17 @@ public class Timer
     /// </summary>
     public float Stop()
     {
-        b_Tricking = false;
+        b_Ticking = false;
         return f_CurTime;
     }
 
     public void Continue()
     {
-        b_Tricking = true;
+        b_Ticking = true;
     }
     public void Restart()
     {
-        this.b_Tricking = true;
+        this.b_Ticking = true;
         this.f_CurTime = 0;
     }
 }
