@@ -8,7 +8,7 @@ using WaterPump;
 using Xunit;
 
 /// <summary>
-/// Jobs 17 and 21 to 23: the daily challenge, the generator that files its boards, the developer
+/// The daily challenge, the generator that files its boards, the developer
 /// panel and the next solution; the generator's tiers, splice and boards.
 /// </summary>
 public class DailyTests : GameTest

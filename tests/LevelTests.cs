@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using WaterPump;
 using Xunit;
 
-/// <summary>Jobs 5 to 11 and 14 to 16 and 18: the fixed levels and what winning them leads to.</summary>
+/// <summary>The fixed levels and what winning them leads to.</summary>
 public class LevelTests : GameTest
 {
     private static bool Blown(Pump pump)

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 3, 4, 12 and 13: the store, the ad buttons, the add-coin button and back.</summary>
+/// <summary>The store, the ad buttons, the add-coin button and back.</summary>
 public class MenuTests : GameTest
 {
     [Fact]

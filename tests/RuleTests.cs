@@ -4,7 +4,7 @@ using UnityEngine;
 using WaterPump;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: solver, poses, score, panel stack, counters and timers.</summary>
+/// <summary>The rules the game rests on: solver, poses, score, panel stack, counters and timers.</summary>
 public class RuleTests : GameTest
 {
     private static string Cells(IEnumerable<Pump> pumps)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 19 and 20: the start, the sound switches, a new day and the quit.</summary>
+/// <summary>The start, the sound switches, a new day and the quit.</summary>
 public class StartTests : GameTest
 {
     [Fact]
